@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using Ixberex;
+
+namespace SydaTia.Game
+{
+	public class TDCreditLanguageZh
+	{
+		private string m_Id;
+		private string m_Value;
+
+		public void Reset()
+		{
+		}
+
+		public string id
+		{
+			get
+			{
+				return m_Id;
+			}
+		}
+
+		public string value
+		{
+			get
+			{
+				return m_Value;
+			}
+		}
+
+		public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+		{
+			int field;
+
+			while (-1 != (field = dataR.MoreFieldOnRow()))
+			{
+				switch (filedIndex[field])
+				{
+						case 0:
+							m_Id = dataR.ReadString();
+							break;
+						case 1:
+							m_Value = dataR.ReadString();
+							break;
+
+				}
+			}
+		}
+
+		public static Dictionary<string, int> GetFieldHeadIndex()
+		{
+			Dictionary<string, int> _indexs = new Dictionary<string, int>(2);
+			_indexs.Add("Id", 0);
+			_indexs.Add("Value", 1);
+			return _indexs;
+		}
+
+	}
+
+}
