@@ -55,7 +55,7 @@ namespace Ixberex
 		public CreditRCFakeInterHandler fakeInterHandler = null;
 		public CreditTuiaAbTestHandler creditTuiaAbTestHandler = null;
 		public CreditAdDrawHandler creditAdDrawHandler;
-		public BxnRemoteHandler bxnRemoteHandler;
+		public FloatBXRcHandler floatBxRcHandler;
 		public MixviewWCHandler mixviewWcHandler = null;
 		public CreditRCTongHandler tongHandler = null;
 		public CreditWithDrawMissionIdHandler missionIdHandler = null;
@@ -63,6 +63,10 @@ namespace Ixberex
 		public TongShowRemoteCtrl tongShowRemoteCtrl = null;
 		public AntiAddictionHandler antiAddictionHandler = null;
 		public LuckyRedpackRemoteConfig luckyRedpackRemoteConfig = null;
+		public CreditXiaomanHandler xiaomanHandler = null;
+		public CreditAutoClearHandler autoClearRemoteHandler = null;
+		public CreditRCRankingParamHandler rankingParamHandler = null;
+		public CreditVivoRewardToInterHandler vivoRewardToInterHandler = null;
 
 		private Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 		private List<CreditRCHandler> m_LstHandlers = new List<CreditRCHandler>();
@@ -131,7 +135,7 @@ namespace Ixberex
 			fakeInterHandler = RegisterHandler(wid, new CreditRCFakeInterHandler());
 			
 			creditAdDrawHandler = RegisterHandler(wid, new CreditAdDrawHandler());
-			bxnRemoteHandler = RegisterHandler(wid, new BxnRemoteHandler());
+			floatBxRcHandler = RegisterHandler(wid, new FloatBXRcHandler());
 			mixviewWcHandler = RegisterHandler(wid, new MixviewWCHandler());
 			
 			tongHandler = RegisterHandler(wid, new CreditRCTongHandler());
@@ -140,6 +144,10 @@ namespace Ixberex
 			tongShowRemoteCtrl = RegisterHandler(wid, new TongShowRemoteCtrl());
 			antiAddictionHandler = RegisterHandler(wid, new AntiAddictionHandler());
 			luckyRedpackRemoteConfig = RegisterHandler(wid, new LuckyRedpackRemoteConfig());
+			xiaomanHandler = RegisterHandler(wid, new CreditXiaomanHandler());
+			autoClearRemoteHandler = RegisterHandler(wid, new CreditAutoClearHandler());
+			rankingParamHandler = RegisterHandler(wid, new CreditRCRankingParamHandler());
+			vivoRewardToInterHandler = RegisterHandler(wid, new CreditVivoRewardToInterHandler());
 		}
 
 		/// <summary>
