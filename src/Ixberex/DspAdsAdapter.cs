@@ -42,5 +42,10 @@ namespace Ixberex
         {
             return new DspInterstitialHandler();
         }
+
+        public override AdHandler CreateBannerHandler()
+        {
+            return new DspBannerHandler();
+        }
     }
 }
