@@ -19,6 +19,9 @@ namespace SydaTia.Game
         private FloatBXNAdHandler m_Handler;
 
         public bool showDialogScene;
+
+        // Nothing in this version starts BXM.
+        public bool bxmInited;
         
         private bool m_BXNOpen;
 

@@ -92,6 +92,13 @@ namespace SydaTia.Game
                 InitCclFloatScene();
                 InitCclDialogScene();
             }
+            if (orchardOpen)
+            {
+                InitOrchardFloatScene();
+            }
+            InitSignFloatScene();
+            InitSignDialogScene();
+            InitNativeSignScene();
             InitProgressRedFloatScene();
             InitProgressRedDialogScene();
         }
