@@ -1,5 +1,5 @@
-// Stand-in for libraries the game names only in using lines (DOTween, ThinkingAnalytics, a big-number
-// library and two engine modules): empty namespaces, no types.
+// Stand-in: namespaces of SDKs (tweening, analytics, big numbers) and engine modules that the game's files
+// name only in `using` lines. Nothing from them is used, so they are declared empty.
 namespace DG.Tweening
 {
 }
