@@ -40,12 +40,12 @@ namespace Ixberex
 
         public void RegisterGuest(Action<UserDataReceive> cb, string inviterCode = null)
         {
-            Post("RegisterGuest", cb, null, "device_id", TSingleton<CreditServerMgr>.S.uuId, "inviter_code", inviterCode);
+            Post("RegisterGuest", cb, null, "device_id", DeviceID.Get(), "inviter_code", inviterCode);
         }
 
         public void RegisterGuest(string appId, string code, Action<UserDataReceive> cb, string inviterCode = null)
         {
-            Post("RegisterWechat", cb, null, "device_id", TSingleton<CreditServerMgr>.S.uuId, "app_id", appId, "code", code, "inviter_code", inviterCode);
+            Post("RegisterWechat", cb, null, "device_id", DeviceID.Get(), "app_id", appId, "code", code, "inviter_code", inviterCode);
         }
 
         public void BindSocial(string appId, string userId, string code, string platform, Action<UserDataReceive> cb)
