@@ -144,4 +144,25 @@ namespace Ixberex
             TSingleton<AdsMgr>.S.ShowAd(adInterface, adTag, null);
         }
     }
+
+    public static partial class CustomExtensions
+    {
+        /// <summary>
+        /// Plays the rewarded ad of rewardInterface, or of mixInterface when that one is not ready.
+        /// onFinish gets true once the ad rewards, false when no ad could be shown.
+        /// </summary>
+        public static void PlayAd(this string adTag, Action<bool> onFinish, string rewardInterface, string mixInterface)
+        {
+            string adInterface = IsAdReady(rewardInterface) ? rewardInterface : mixInterface;
+            if (!TSingleton<AdsMgr>.S.ShowAd(adInterface, adTag, () => onFinish?.Invoke(true)))
+            {
+                onFinish?.Invoke(false);
+            }
+        }
+
+        public static bool IsAdReady(string adInterface)
+        {
+            return TSingleton<AdsMgr>.S.IsAdReady(adInterface);
+        }
+    }
 }

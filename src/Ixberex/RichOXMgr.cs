@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RichOX.Api;
-using SydaTia.Game;
 
 namespace Ixberex
 {
@@ -29,17 +28,20 @@ namespace Ixberex
 
         public string userId => m_UserId;
 
+        /// <summary>
+        /// The scene ids are those FloatBXNAdHandler opens.
+        /// </summary>
         public override void OnSingletonInit()
         {
-            DialogSceneHandler cclDialog = new DialogSceneHandler(FloatBXNAdHandler.cclDialogSceneId);
-            m_SceneHandlers.Add(OXSceneKey.ccl_float, new FloatSceneHandler(FloatBXNAdHandler.cclFloatSceneId));
+            DialogSceneHandler cclDialog = new DialogSceneHandler("40034");
+            m_SceneHandlers.Add(OXSceneKey.ccl_float, new FloatSceneHandler("40035"));
             m_SceneHandlers.Add(OXSceneKey.ccl_dialog, cclDialog);
             // The gold pig dialog is the ccl dialog under the key FloatBXMgr asks for.
             m_SceneHandlers.Add("gold_pig_dialog", cclDialog);
-            m_SceneHandlers.Add("progress_redpack_dialog", new DialogSceneHandler(FloatBXNAdHandler.progressRedDialogSceneId));
-            m_SceneHandlers.Add(OXSceneKey.sign_float, new FloatSceneHandler(FloatBXNAdHandler.floatSignSceneId));
-            m_SceneHandlers.Add(OXSceneKey.sign_dialog, new DialogSceneHandler(FloatBXNAdHandler.signDialogSceneId));
-            m_SceneHandlers.Add(OXSceneKey.sign_native, new NativeSceneHandler(FloatBXNAdHandler.nativeSignSceneId));
+            m_SceneHandlers.Add("progress_redpack_dialog", new DialogSceneHandler("40089"));
+            m_SceneHandlers.Add(OXSceneKey.sign_float, new FloatSceneHandler("40044"));
+            m_SceneHandlers.Add(OXSceneKey.sign_dialog, new DialogSceneHandler("40045"));
+            m_SceneHandlers.Add(OXSceneKey.sign_native, new NativeSceneHandler("40032"));
         }
 
         /// <summary>
