@@ -16,12 +16,12 @@ namespace Ixberex
         private List<KeyValuePair<int, OnEventAction>> m_Events = new List<KeyValuePair<int, OnEventAction>>();
         private List<AbstractPanel> m_DependPanels = new List<AbstractPanel>();
 
-        public int panelId
+        internal int panelId
         {
             get { return m_PanelId; }
         }
 
-        public bool isOpen
+        internal bool isOpen
         {
             get { return m_IsOpen; }
         }
@@ -70,7 +70,7 @@ namespace Ixberex
         /// <summary>
         /// A sprite by name from Resources; null when there is none.
         /// </summary>
-        public Sprite FindSprite(string spriteName, bool global = false)
+        public Sprite FindSprite(string spriteName, bool shared = false)
         {
             return Resources.Load<Sprite>(spriteName);
         }
@@ -161,7 +161,7 @@ namespace Ixberex
     /// </summary>
     public static class UIDataTable
     {
-        public class PanelData
+        internal class PanelData
         {
             public int id;
             public string viewPath;
@@ -188,7 +188,7 @@ namespace Ixberex
             m_PanelDatas[panelData.id] = panelData;
         }
 
-        public static PanelData Get(int id)
+        internal static PanelData Get(int id)
         {
             PanelData data;
             m_PanelDatas.TryGetValue(id, out data);

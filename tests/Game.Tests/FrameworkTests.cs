@@ -44,15 +44,15 @@ namespace Game.Tests
         public void LanguageTableLoadsAndFindsRowsById()
         {
             Reset();
-            TDTableLoader.Load(new[] { TDCreditLanguageTable.GetLanguageMetaData() });
-            Assert.Contains("AB12", TDCreditLanguageTable.GetFormat("InviteTitle", "AB12"));
-            Assert.Null(TDCreditLanguageTable.Get("NoSuchKey"));
-
             // Columns are matched by name: order and unknown columns do not matter.
             TDCreditLanguageZhTable.Parse(Encoding.UTF8.GetBytes("Value\tNote\tId\r\nv1\tx\tk1\r\nv2\t\tk2\r\n"));
             Assert.Equal(2, TDCreditLanguageZhTable.count);
             Assert.Equal("v2", TDCreditLanguageZhTable.GetData("k2").value);
             Assert.Null(TDCreditLanguageZhTable.GetData("v1"));
+
+            TDTableLoader.Load(new[] { TDCreditLanguageTable.GetLanguageMetaData() });
+            Assert.Contains("AB12", TDCreditLanguageTable.GetFormat("InviteTitle", "AB12"));
+            Assert.Null(TDCreditLanguageTable.Get("NoSuchKey"));
         }
 
         [Fact]
