@@ -12,7 +12,7 @@ namespace Game.Tests
     {
         public DebugScriptTests()
         {
-            EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            TestWorld.Reset();
         }
 
         [Fact]

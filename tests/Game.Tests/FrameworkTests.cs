@@ -35,9 +35,7 @@ namespace Game.Tests
     {
         static void Reset()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "fw-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            EngineLoop.Reset(dir);
+            TestWorld.Reset();
         }
 
         [Fact]

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Ixberex;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    // A fresh world for each test, as a new launch of the game: the engine's scene, time and
+    // PlayerPrefs, and the game's singletons and loaded data.
+    public static class TestWorld
+    {
+        public static string Reset()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            EngineLoop.Reset(dir);
+            foreach (Type type in typeof(EventSystem).Assembly.GetTypes())
+            {
+                for (Type b = type.BaseType; b != null; b = b.BaseType)
+                {
+                    if (!b.IsGenericType || b.ContainsGenericParameters || b.Assembly != type.Assembly)
+                    {
+                        continue;
+                    }
+                    foreach (FieldInfo f in b.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    {
+                        if (!f.IsInitOnly && !f.IsLiteral && !f.FieldType.IsValueType)
+                        {
+                            f.SetValue(null, null);
+                        }
+                    }
+                }
+            }
+            return dir;
+        }
+    }
+}
