@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Ixberex;
+using RichOX.Api;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class AdsTests
+    {
+        static void Reset()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N"));
+            EngineLoop.Reset(dir);
+            Fresh(typeof(TSingleton<EventSystem>));
+        }
+
+        // Drops a singleton's instance, so the next S builds a new one.
+        static void Fresh(Type singleton)
+        {
+            singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        static AdsMgr InitAds(string appId = "app")
+        {
+            Fresh(typeof(TSingleton<AdsMgr>));
+            AdsMgr.S.Init(new SDKConfig(), new DspAdsConfig { appid = appId });
+            return AdsMgr.S;
+        }
+
+        static List<AdEvent> Watch(AdHandler handler)
+        {
+            var seen = new List<AdEvent>();
+            handler.onAdEvent += (h, e) => seen.Add(e);
+            return seen;
+        }
+
+        [Fact]
+        public void RewardedVideoShowsOnceRewardsAndIsRebuiltUnloaded()
+        {
+            Reset();
+            AdsMgr ads = InitAds("");
+            Assert.NotNull(ads.GetHandler("Reward0").loadError);
+            bool? finished = null;
+            "ActDaily".PlayAd(ok => finished = ok, "Reward0", "MainReward");
+            Assert.False(finished);
+
+            ads = InitAds();
+            AdHandler handler = ads.GetHandler("Reward0");
+            List<AdEvent> seen = Watch(handler);
+            Assert.True(handler.isAdReady);
+            "ActDaily".PlayAd(ok => finished = ok, "Reward0", "MainReward");
+            Assert.True(finished);
+            // The SDK reports opened and closed twice per show; each is passed on once.
+            Assert.Equal(new[] { AdEvent.Opened, AdEvent.Closed, AdEvent.Rewarded }, seen);
+            Assert.False(handler.isAdReady);
+            Assert.True(CustomExtensions.IsAdReady("Reward0"));
+        }
+
+        [Fact]
+        public void InterstitialRewardsOnCloseAndFullMixViewAnnouncesItsClose()
+        {
+            Reset();
+            AdsMgr ads = InitAds();
+            int rewards = 0, mixClosed = 0;
+            List<AdEvent> seen = Watch(ads.GetHandler("Inter0"));
+            Assert.True(ads.ShowAd("Inter0", "InterFace", () => rewards++));
+            Assert.Equal(new[] { AdEvent.Opened, AdEvent.Closed, AdEvent.Rewarded }, seen);
+            AdHelper.S.ShowInterAD("InterFace", "Inter0");
+            Assert.Equal(1, rewards);
+
+            EventSystem.S.Register(SDKEventID.OnFullMixViewClosed, (key, args) => mixClosed++);
+            AdHelper.S.ShowMixFullScreen("FullscreenMixViewReward", () => rewards++);
+            Assert.Equal(2, rewards);
+            Assert.Equal(1, mixClosed);
+        }
+
+        [Fact]
+        public void BannerHideDropsItAndTheNextRequestBuildsANewOne()
+        {
+            Reset();
+            AdsMgr ads = InitAds();
+            AdHandler banner = ads.GetHandler("MainMixView");
+            AdMixViewView view = new GameObject("view").AddComponent<AdMixViewView>();
+            view.BindAdInterface("MainMixView");
+            view.ShowAd(0, 120, VelneDor.Api.AdPosition.Top);
+            Assert.True(banner.isShowing);
+            Assert.Equal(new Vector2Int(0, 120), banner.adInterface.adCustomGrid);
+            view.HideAd();
+            Assert.False(banner.isShowing);
+            Assert.False(banner.isAdReady);
+            Assert.True(ads.IsAdReady("MainMixView"));
+        }
+
+        [Fact]
+        public void RangersSendsOnlyOnTheToutiaoAndBytedanceChannels()
+        {
+            Reset();
+            Fresh(typeof(TMonoSingleton<DataAnalysisMgr>));
+            DataAnalysisMgr.S.AddAdapter((IDataAnalysisAdapter)AbstractSDKAdapter.Create(new SDKConfig(), new RangersSdkConfig { appId = "1" }));
+            RangersAndroidClient.sentEvents.Clear();
+            try
+            {
+                Environment.SetEnvironmentVariable("GAME_CHANNEL", "huawei");
+                DataAnalysisMgr.S.CustomEvent("level", "3");
+                Environment.SetEnvironmentVariable("GAME_CHANNEL", "toutiao");
+                DataAnalysisMgr.S.CustomEvent("level");
+                Environment.SetEnvironmentVariable("GAME_CHANNEL", "bytedance");
+                DataAnalysisMgr.S.CustomEvent("level", "3");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_CHANNEL", null);
+            }
+            Assert.Equal(2, RangersAndroidClient.sentEvents.Count);
+            Assert.Equal("null", RangersAndroidClient.sentEvents[0].Value["null"]);
+            Assert.Equal("3", RangersAndroidClient.sentEvents[1].Value["label"]);
+        }
+
+        [Fact]
+        public void OXSignFetchesWhileBelowFinishedAndShowsTheDialogAtStatus1()
+        {
+            Reset();
+            Fresh(typeof(TSingleton<RichOXMgr>));
+            Fresh(typeof(TSingleton<OXSignMgr>));
+            var shown = new List<string>();
+            EventHandler<RichOXEventArgs> onEvent = (s, e) => shown.Add(e.RichOXEvent.GetValue());
+            RichOXManager.Instance.OnEvent += onEvent;
+            try
+            {
+                RichOXMgr ox = RichOXMgr.S;
+                OXSignMgr.S.Init(ox.GetSceneHandler(OXSceneKey.sign_float), ox.GetSceneHandler(OXSceneKey.sign_dialog), ox.GetSceneHandler(OXSceneKey.sign_native));
+                OXSignMgr.S.AddSignRedpackCount(1);
+                Assert.Equal(-1, OXSignMgr.S.GetSignNeedCount());
+                ox.SetUserId("u1");
+                OXSignMgr.S.AddSignRedpackCount(1);
+                Assert.Equal(FloatScene.missionTarget - 2, OXSignMgr.S.GetSignNeedCount());
+                OXSignMgr.S.AddSignRedpackCount(FloatScene.missionTarget);
+                Assert.Equal(0, OXSignMgr.S.GetSignNeedCount());
+                OXSignMgr.S.AddSignRedpackCount(1);
+            }
+            finally
+            {
+                RichOXManager.Instance.OnEvent -= onEvent;
+            }
+            Assert.Equal(new[] { "40045" }, shown.FindAll(id => id == "40045"));
+        }
+    }
+}
