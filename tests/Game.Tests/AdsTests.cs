@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Ixberex;
 using RichOX.Api;
+using StandInServer;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +25,20 @@ namespace Game.Tests
         static void Fresh(Type singleton)
         {
             singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        // A server of its own, from the server data with `edit` applied.
+        static GameServer StartServer(Func<string, string> edit)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string path = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, edit(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData.json"))));
+            GameServer server = GameServer.Start(port, path);
+            EngineLoop.ServerUrl = "http://127.0.0.1:" + port;
+            return server;
         }
 
         static AdsMgr InitAds(string appId = "app")
@@ -147,6 +164,28 @@ namespace Game.Tests
                 RichOXManager.Instance.OnEvent -= onEvent;
             }
             Assert.Equal(new[] { "40045" }, shown.FindAll(id => id == "40045"));
+        }
+    
+        [Fact]
+        public void SplashIsRequestedAfterAFetchedAndAfterAFailedRemoteValue()
+        {
+            Reset();
+            int splashes = 0;
+            InitAds().GetHandler("splash").onAdEvent += (h, e) => splashes += e == AdEvent.Opened ? 1 : 0;
+            foreach (string key in new[] { "splash_wc_key", "no_splash_key" })
+            {
+                GameServer server = StartServer(data => data.Replace("\"splash_wc_key\"", "\"" + key + "\""));
+                try
+                {
+                    int before = splashes;
+                    new SplashWCHandler().Init();
+                    Assert.True(EngineLoop.RunUntil(() => splashes == before + 1, 10f));
+                }
+                finally
+                {
+                    server.Stop();
+                }
+            }
         }
     }
 }
