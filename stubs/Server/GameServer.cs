@@ -63,11 +63,12 @@ namespace StandInServer
                 {
                     return;
                 }
-                _ = Task.Run(() => Serve(ctx));
+                _ = Serve(ctx);
             }
         }
 
-        private void Serve(HttpListenerContext ctx)
+        // Async all through, so that many requests at once do not hold pool threads.
+        private async Task Serve(HttpListenerContext ctx)
         {
             int status = 200;
             string type = "application/json; charset=utf-8";
@@ -77,7 +78,7 @@ namespace StandInServer
                 string body;
                 using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
                 {
-                    body = reader.ReadToEnd();
+                    body = await reader.ReadToEndAsync();
                 }
                 string path = ctx.Request.Url.AbsolutePath;
                 var query = System.Web.HttpUtility.ParseQueryString(ctx.Request.Url.Query);
@@ -108,7 +109,7 @@ namespace StandInServer
                 ctx.Response.StatusCode = status;
                 ctx.Response.ContentType = type;
                 ctx.Response.ContentLength64 = bytes.Length;
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                await ctx.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
                 ctx.Response.Close();
             }
             catch (Exception)

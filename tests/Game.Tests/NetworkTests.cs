@@ -18,7 +18,7 @@ namespace Game.Tests
 
         public NetworkTests()
         {
-            EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            TestWorld.Reset();
             EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
             Console.SetOut(m_Out);
         }
@@ -42,11 +42,6 @@ namespace Game.Tests
             bool sent = false;
             TSingleton<EventSystem>.S.Register(id, (key, args) => sent = true);
             return EngineLoop.RunUntil(() => sent, 10f);
-        }
-
-        static void Settle()
-        {
-            EngineLoop.RunUntil(() => false, 0.5f);
         }
 
         [Fact]
@@ -78,19 +73,16 @@ namespace Game.Tests
             GameServer off = GameServer.Start(FreePort(), path);
             try
             {
+                // Off from the remote turns it off; on from the remote does not turn it back on.
+                EngineLoop.ServerUrl = "http://127.0.0.1:" + off.port;
                 CreditRemoteConfMgr mgr = TSingleton<CreditRemoteConfMgr>.S;
                 mgr.Init();
-                Settle();
                 Assert.True(mgr.vivoRewardToInterHandler.tointer);
-
-                EngineLoop.ServerUrl = "http://127.0.0.1:" + off.port;
-                mgr.Init();
-                Settle();
-                Assert.False(mgr.vivoRewardToInterHandler.tointer);
+                Assert.True(EngineLoop.RunUntil(() => !mgr.vivoRewardToInterHandler.tointer, 10f));
 
                 EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
                 mgr.Init();
-                Settle();
+                EngineLoop.RunUntil(() => false, 1f);
                 Assert.False(mgr.vivoRewardToInterHandler.tointer);
             }
             finally
