@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using Ixberex;
 using RichOX.Api;
 using StandInServer;
@@ -14,19 +13,6 @@ namespace Game.Tests
 {
     public class AdsTests
     {
-        static void Reset()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N"));
-            EngineLoop.Reset(dir);
-            Fresh(typeof(TSingleton<EventSystem>));
-        }
-
-        // Drops a singleton's instance, so the next S builds a new one.
-        static void Fresh(Type singleton)
-        {
-            singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-
         // A server of its own, from the server data with `edit` applied.
         static GameServer StartServer(Func<string, string> edit)
         {
@@ -43,7 +29,6 @@ namespace Game.Tests
 
         static AdsMgr InitAds(string appId = "app")
         {
-            Fresh(typeof(TSingleton<AdsMgr>));
             AdsMgr.S.Init(new SDKConfig(), new DspAdsConfig { appid = appId });
             return AdsMgr.S;
         }
@@ -58,13 +43,14 @@ namespace Game.Tests
         [Fact]
         public void RewardedVideoShowsOnceRewardsAndIsRebuiltUnloaded()
         {
-            Reset();
+            TestWorld.Reset();
             AdsMgr ads = InitAds("");
             Assert.NotNull(ads.GetHandler("Reward0").loadError);
             bool? finished = null;
             "ActDaily".PlayAd(ok => finished = ok, "Reward0", "MainReward");
             Assert.False(finished);
 
+            TestWorld.Reset();
             ads = InitAds();
             AdHandler handler = ads.GetHandler("Reward0");
             List<AdEvent> seen = Watch(handler);
@@ -80,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void InterstitialRewardsOnCloseAndFullMixViewAnnouncesItsClose()
         {
-            Reset();
+            TestWorld.Reset();
             AdsMgr ads = InitAds();
             int rewards = 0, mixClosed = 0;
             List<AdEvent> seen = Watch(ads.GetHandler("Inter0"));
@@ -98,7 +84,7 @@ namespace Game.Tests
         [Fact]
         public void BannerHideDropsItAndTheNextRequestBuildsANewOne()
         {
-            Reset();
+            TestWorld.Reset();
             AdsMgr ads = InitAds();
             AdHandler banner = ads.GetHandler("MainMixView");
             AdMixViewView view = new GameObject("view").AddComponent<AdMixViewView>();
@@ -115,8 +101,7 @@ namespace Game.Tests
         [Fact]
         public void RangersSendsOnlyOnTheToutiaoAndBytedanceChannels()
         {
-            Reset();
-            Fresh(typeof(TMonoSingleton<DataAnalysisMgr>));
+            TestWorld.Reset();
             DataAnalysisMgr.S.AddAdapter((IDataAnalysisAdapter)AbstractSDKAdapter.Create(new SDKConfig(), new RangersSdkConfig { appId = "1" }));
             RangersAndroidClient.sentEvents.Clear();
             try
@@ -140,9 +125,7 @@ namespace Game.Tests
         [Fact]
         public void OXSignFetchesWhileBelowFinishedAndShowsTheDialogAtStatus1()
         {
-            Reset();
-            Fresh(typeof(TSingleton<RichOXMgr>));
-            Fresh(typeof(TSingleton<OXSignMgr>));
+            TestWorld.Reset();
             var shown = new List<string>();
             EventHandler<RichOXEventArgs> onEvent = (s, e) => shown.Add(e.RichOXEvent.GetValue());
             RichOXManager.Instance.OnEvent += onEvent;
@@ -169,7 +152,7 @@ namespace Game.Tests
         [Fact]
         public void SplashIsRequestedAfterAFetchedAndAfterAFailedRemoteValue()
         {
-            Reset();
+            TestWorld.Reset();
             int splashes = 0;
             InitAds().GetHandler("splash").onAdEvent += (h, e) => splashes += e == AdEvent.Opened ? 1 : 0;
             foreach (string key in new[] { "splash_wc_key", "no_splash_key" })
