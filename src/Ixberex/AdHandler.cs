@@ -27,20 +27,17 @@ namespace Ixberex
     }
 
     /// <summary>
-    /// One ad placement as the game names it, with the kind of ad that serves it and where a
-    /// banner sits.
+    /// One ad placement as the game names it, and where its banner sits.
     /// </summary>
     public class AdInterface
     {
         public readonly string name;
-        public readonly AdType adType;
         public AdPosition adPosition = AdPosition.Bottom;
         public Vector2Int adCustomGrid;
 
-        public AdInterface(string name, AdType adType)
+        public AdInterface(string name)
         {
             this.name = name;
-            this.adType = adType;
         }
     }
 

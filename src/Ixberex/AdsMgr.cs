@@ -59,7 +59,7 @@ namespace Ixberex
                 Log.w("no ad handler for " + name);
                 return;
             }
-            handler.BindAdInterface(new AdInterface(name, adType));
+            handler.BindAdInterface(new AdInterface(name));
             handler.onAdEvent = OnAdEvent;
             m_Handlers[name] = handler;
             handler.PreLoadAd();

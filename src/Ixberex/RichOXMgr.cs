@@ -26,8 +26,6 @@ namespace Ixberex
         private readonly List<WithdrawTask> m_WithdrawTasks = new List<WithdrawTask>();
         private string m_UserId;
 
-        public string userId => m_UserId;
-
         /// <summary>
         /// The scene ids are those FloatBXNAdHandler opens.
         /// </summary>
