@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using Ixberex;
 using RichOX.Api;
 using StandInServer;
+using SydaTia.Game;
 using UnityEngine;
 using Xunit;
 
@@ -168,6 +169,32 @@ namespace Game.Tests
                 {
                     server.Stop();
                 }
+            }
+        }
+
+        [Fact]
+        public void XiaomanIconIsFetchedOnceWrittenAndAnnounced()
+        {
+            TestWorld.Reset();
+            GameServer server = StartServer(data => data);
+            try
+            {
+                int icons = 0;
+                EventSystem.S.Register(EventID.OnXiaomanIconFetched, (k, a) => icons++);
+                CreditLocalData.data.userId = "u1";
+                TSingleton<CreditRemoteConfMgr>.S.xiaomanHandler = new CreditXiaomanHandler { open = true };
+                XiaomanMgr.S.Init();
+                EventSystem.S.Send(EventID.OnXiaomanFetched);
+                EventSystem.S.Send(CreditEventID.OnCreditUserInfoFetched);
+                Assert.True(EngineLoop.RunUntil(() => icons == 1, 10f));
+                Assert.True(EngineLoop.RunUntil(() => server.xiaomanReports.ContainsKey("show"), 5f));
+                Assert.Equal(1, icons);
+                Assert.True(File.ReadAllBytes(XiaomanMgr.iconResPath).Length > 0);
+                Assert.Equal(1, server.xiaomanReports["show"]);
+            }
+            finally
+            {
+                server.Stop();
             }
         }
     }
