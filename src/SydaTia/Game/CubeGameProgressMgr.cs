@@ -226,12 +226,13 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// A level starts with its lowest rows (one more per level, up to four) three-quarters full.
+        /// A level starts with its lowest rows three-quarters full: two rows, one more per level up
+        /// to four.
         /// </summary>
         private static int[] NewBoard(int level)
         {
             int[] cells = new int[Size * Size];
-            for (int r = 0; r < Mathf.Min(level, 4); ++r)
+            for (int r = 0; r < Mathf.Min(level + 1, 4); ++r)
             {
                 for (int c = 0; c < Size; ++c)
                 {
