@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Ixberex;
 using SydaTia.Game;
 using UnityEngine;
@@ -17,19 +14,13 @@ namespace Game.Tests
 
         public GameTests()
         {
-            // The pool outlives the last test's objects and would keep its destroyed prefab.
-            ((System.Collections.IDictionary)typeof(GameObjectPoolMgr).GetField("m_Pools", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(GameObjectPoolMgr.S)).Clear();
-            EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            TestWorld.Reset();
             new GameObject("UIRoot").AddComponent<UIRoot>();
             new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             GameWorldMgr.S.RegisterPanels();
             TSingleton<AdsMgr>.S.Init(new SDKConfig(), new DspAdsConfig());
             CreditLocalData.data.strPt = "1234";
             m_Data = GameDataMgr.S.GetCubeModeData();
-            m_Data.level = 1;
-            m_Data.changeCount = m_Data.hammerCount = m_Data.historyScore = 0;
-            m_Data.ClearLastPlayData();
         }
 
         private static AbstractPanel Panel(UIID id)
