@@ -18,7 +18,6 @@ namespace Game.Tests
             new GameObject("UIRoot").AddComponent<UIRoot>();
             new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             GameWorldMgr.S.RegisterPanels();
-            TSingleton<AdsMgr>.S.Init(new SDKConfig(), new DspAdsConfig());
             CreditLocalData.data.strPt = "1234";
             m_Data = GameDataMgr.S.GetCubeModeData();
         }
@@ -140,6 +139,13 @@ namespace Game.Tests
         public void ReviveFinishBombAndToolPanels()
         {
             GameWorldMgr.S.PlayCubeMode();
+            // No ad shown: nothing granted and the panel stays.
+            UIMgr.S.OpenPanel(UIID.CubeModeToolPanel, 0);
+            Click(UIID.CubeModeToolPanel, "m_AdBtn");
+            Assert.Equal(0, m_Data.hammerCount);
+            Assert.NotNull(Panel(UIID.CubeModeToolPanel));
+            TSingleton<AdsMgr>.S.Init(new SDKConfig(), new DspAdsConfig());
+
             CubeGameProgressMgr.S.OnUsingHammer(0, 1);
             UIID revive = UIID.CubeModeRevivePanel;
             UIMgr.S.OpenPanel(revive);
