@@ -545,6 +545,7 @@ namespace UnityEngine
             bool inScene = parent == null || parent.gameObject.m_InScene;
             var go = new GameObject(src.name, false) { tag = src.tag };
             go.SetActive(src.activeSelf);
+            go.m_InScene = inScene;
             map[src] = go;
             if (src.transform is RectTransform rt)
             {
@@ -574,7 +575,6 @@ namespace UnityEngine
             {
                 EngineLoop.s_Roots.Add(go);
             }
-            go.m_InScene = inScene;
             return go;
         }
 
