@@ -1,0 +1,10 @@
+namespace Ixberex
+{
+    /// <summary>
+    /// The small (ad-coin) withdraw. No remote switch in this version turns it on.
+    /// </summary>
+    public class CreditAdDrawMgr : TSingleton<CreditAdDrawMgr>
+    {
+        public bool open;
+    }
+}
