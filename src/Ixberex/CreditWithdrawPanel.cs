@@ -484,7 +484,7 @@ namespace Ixberex
         public void On_TouchStart(Gesture gesture)
         {
             //射线检测
-            PointerEventData eventData = new PointerEventData(EventSystem.current);
+            PointerEventData eventData = new PointerEventData(UnityEngine.EventSystems.EventSystem.current);
 
             // The position comes from Input.mousePosition, not from the gesture.
             eventData.pressPosition = Input.mousePosition;

@@ -111,13 +111,13 @@ namespace SydaTia.Game
                 m_CuurrentView = m_AdViewFake;
                 // The negated anchored y of the view is passed as the top offset.
                 height = (int)(m_AdViewFake.GetComponent<RectTransform>().anchoredPosition.y * -1);
-                m_AdViewFake.ShowAd(0, height, AdPosition.Top);
+                m_AdViewFake.ShowAd(0, height, VelneDor.Api.AdPosition.Top);
             }
             else
             {
                 m_CuurrentView = m_AdView;
                 height = (int)(m_AdView.GetComponent<RectTransform>().anchoredPosition.y * -1);
-                m_AdView.ShowAd(0, height, AdPosition.Top);
+                m_AdView.ShowAd(0, height, VelneDor.Api.AdPosition.Top);
             }
 
             // Incremented after the choice is made, so the first opening is tested with a count of

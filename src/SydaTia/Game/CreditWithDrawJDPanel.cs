@@ -57,7 +57,7 @@ namespace SydaTia.Game
         private Image m_JDIconImg;
 
         [SerializeField]
-        private CreditWithdrawConditionItem m_ConditionItem;
+        private CreditWithdrawConditionItemBase m_ConditionItem;
 
         [SerializeField]
         private Button m_ServiceBtn;
