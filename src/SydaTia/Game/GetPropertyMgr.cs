@@ -126,14 +126,20 @@ namespace SydaTia.Game
         {
             IGetPropertyHolder holder = m_Holder;
             m_Holder = null;
-            holder?.Pay();
+            if (success)
+            {
+                holder?.Pay();
+            }
         }
 
         public void OnDoublePropertyAdFinishSuccess(bool success)
         {
             IGetPropertyHolderOfDouble holder = m_HolderDouble;
             m_HolderDouble = null;
-            holder?.Pay();
+            if (success)
+            {
+                holder?.Pay();
+            }
         }
     }
 }
