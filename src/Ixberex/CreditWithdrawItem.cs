@@ -47,7 +47,7 @@ namespace Ixberex
         public override void Refresh()
         {
             CreditLocalData localData = DataClassHandler<CreditLocalData>.data;
-            withdrawNeed = m_Item.cash;
+            withdrawNeed = m_Item.needPt;
             withdrawLeftCount = m_Item.limit > 0 ? Math.Max(0, m_Item.limit - localData.withdrawData.GetMissionWithDrawCount(m_Item.missionId)) : -1;
             int inviteNeed = TSingleton<CreditRemoteConfMgr>.S.invitationHandler.inviteCountNeed;
             bool invited = inviteNeed <= 0 || TSingleton<CreditTongMgr>.S.tongInfo.tong.verified_student_count >= inviteNeed;
