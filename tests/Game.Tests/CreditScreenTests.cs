@@ -142,7 +142,7 @@ namespace Game.Tests
 
             Click(panel, "m_BtnDouble");
             Assert.True(EngineLoop.RunUntil(() => CreditLocalData.data.strPt == "1800", 5f));
-            Assert.False(panel.isOpen);
+            Assert.Null(UIMgr.S.FindPanel(CreditUI.GetPropertyPanel));
 
             AbstractPanel guide = Open(CreditUI.GuidePropertyPanel, "coin_icon", "500");
             Assert.Equal("获得" + new BigInteger("500").BigToShortString() + "金币!", Text(guide, "m_TxtMainValue"));
@@ -261,7 +261,7 @@ namespace Game.Tests
             AbstractPanel mix = Open(UIID.CreditMixAdDisplayPanel, "MainMixView", (Action)(() => closed = true));
             EventSystem.S.Send(SDKEventID.OnFullMixViewClosed);
             Assert.True(closed);
-            Assert.False(mix.isOpen);
+            Assert.Null(UIMgr.S.FindPanel(UIID.CreditMixAdDisplayPanel));
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace SydaTia.Game
             }
             else
             {
-                TMonoSingleton<CreditMgr>.S.AddCreditsToken(reward * (multipleRate - 1));
+                TMonoSingleton<CreditMgr>.S.AddCreditsToken(GetPropertyMgr.Times(reward, multipleRate - 1));
             }
         }
     }
@@ -51,7 +51,7 @@ namespace SydaTia.Game
 
         public void Pay()
         {
-            TMonoSingleton<CreditMgr>.S.AddCreditsToken(reward * (multipleRate - 1));
+            TMonoSingleton<CreditMgr>.S.AddCreditsToken(GetPropertyMgr.Times(reward, multipleRate - 1));
         }
     }
 
@@ -95,6 +95,11 @@ namespace SydaTia.Game
         private IGetPropertyHolderOfDouble m_HolderDouble;
         // A doubling offer is on screen and not taken.
         private bool m_UnDouble;
+
+        public static BigInteger Times(BigInteger value, int times)
+        {
+            return new BigInteger((System.Numerics.BigInteger.Parse(value.ToString()) * times).ToString());
+        }
 
         public void SetUnDoubleState(bool pending)
         {
