@@ -213,8 +213,10 @@ namespace Game.Tests
             Click(panel, "m_BtnWithdraw");
             Assert.True(Sent(CreditEventID.OnCreditWithdrawProgressed, a => (string)a[0] == small.missionId));
 
+            // The server offers no watch-ad option, so one item is turned into it.
             CreditLocalData.data.SetPtCount(100000);
-            select(i => i.missionId == TDConditionTable.GetWatchAdCondition().GetMissionId(0));
+            items.Last().UpdateItem(0, new CreditWithdrawItemData { missionId = TDConditionTable.GetWatchAdCondition().GetMissionId(0), cash = 1, needPt = 100 });
+            select(i => i == items.Last());
             Click(panel, "m_BtnWithdraw");
             Assert.True(Toasted("提现条件未完成"));
         }
@@ -280,11 +282,11 @@ namespace Game.Tests
 
             AbstractPanel panel = Open(UIID.CreditAchievementPanel);
             CreditMoreChanceItemBase chance = Row<CreditMoreChanceItemBase>();
-            int taskId = TDCreditJPTaskTable.dataList[0].id;
+            int taskId = TDCreditJPTaskTable.dataList.First(t => t.limitType == 0).id;
             chance.InitData(taskId, panel);
-            CreditJPTaskData task = CreditJackpotData.data.GetCreditJPTaskDatas()[taskId];
-            Assert.Equal(task.m_title, Text(chance, "m_TitleTxt"));
-            Assert.Equal(task.completed && !task.rewarded, Get<Button>(chance, "m_GetBtn").interactable);
+            Assert.Equal(CreditJackpotData.data.GetCreditJPTaskDatas()[taskId].m_title, Text(chance, "m_TitleTxt"));
+            Assert.Equal("领取", Text(chance, "m_ButtonTxt"));
+            Assert.False(Get<Button>(chance, "m_GetBtn").interactable);
 
             CreditActPrizeItemBase prize = Row<CreditActPrizeItemBase>();
             CreditJackpotData.data.m_TotalPhoneChip = 9;
