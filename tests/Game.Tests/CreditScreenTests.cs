@@ -40,7 +40,7 @@ namespace Game.Tests
             CreditMgr.S.OnTableLoaded();
             CreditMgr.S.InitInfo();
             CreditMgr.S.RegisterPanels();
-            CreditGamePanels.RegisterPanels();
+            GameStart.RegisterPanels();
         }
 
         public void Dispose()

@@ -17,7 +17,7 @@ namespace Game.Tests
             TestWorld.Reset();
             new GameObject("UIRoot").AddComponent<UIRoot>();
             new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            GameWorldMgr.S.RegisterPanels();
+            GameStart.RegisterPanels();
             CreditLocalData.data.strPt = "1234";
             m_Data = GameDataMgr.S.GetCubeModeData();
         }

@@ -16,22 +16,6 @@ namespace SydaTia.Game
     {
         private GamePlayMode m_GamePlayMode = GamePlayMode.None;
 
-        /// <summary>
-        /// Registers the game's panels with their views under Resources.
-        /// </summary>
-        public void RegisterPanels()
-        {
-            UIDataTable.AddPanelData(UIID.MainGamePanel, null, "Game/MainGamePanel");
-            UIDataTable.AddPanelData(UIID.CubeModeGamePanel, null, "Game/CubeModeGamePanel");
-            UIDataTable.AddPanelData(UIID.CubeModePausePanel, null, "Game/CubeModePausePanel");
-            UIDataTable.AddPanelData(UIID.CubeModeRevivePanel, null, "Game/CubeModeRevivePanel");
-            UIDataTable.AddPanelData(UIID.CubeModeOverPanel, null, "Game/CubeModeGameOverPanel");
-            UIDataTable.AddPanelData(UIID.CubeModeGameFinishPanel, null, "Game/CubeModeGameFinishPanel");
-            UIDataTable.AddPanelData(UIID.CubeModeBombPanel, null, "Game/CubeModeBombPanel");
-            UIDataTable.AddPanelData(UIID.CubeModeToolPanel, null, "Game/CubeModeToolPanel");
-            UIDataTable.AddPanelData(UIID.ClassicModeGamePanel, null, "Game/ClassicModeGamePanel");
-        }
-
         public void PlayClassicMode()
         {
             m_GamePlayMode = GamePlayMode.ClassicMode;

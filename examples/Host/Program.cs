@@ -1,0 +1,204 @@
+// The example host: plays the Unity engine's part for the game. It builds the scene (UI root with its camera,
+// the main camera, the start object), runs frames and turns typed lines into input. Nothing more.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using HedgehogTeam.EasyTouch;
+using Ixberex;
+using SydaTia.Game;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Program
+    {
+        static UIRoot s_UIRoot;
+
+        public static void Main()
+        {
+            Run(Console.In, Console.Out);
+        }
+
+        // Frames run between lines, with a little real time so that replies of the servers arrive.
+        static void Pump(float seconds)
+        {
+            for (int i = 0; i < Mathf.CeilToInt(seconds / EngineLoop.FrameTime); i++)
+            {
+                EngineLoop.RunFrame();
+                System.Threading.Thread.Sleep(2);
+            }
+        }
+
+        public static void Run(System.IO.TextReader input, System.IO.TextWriter output)
+        {
+            EngineLoop.Reset(Application.persistentDataPath);
+            BuildScene();
+            Pump(1);
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                string[] words = line.Trim().Split(' ');
+                try
+                {
+                    if (!Execute(words, output))
+                    {
+                        return;
+                    }
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine("! " + e.Message);
+                }
+                Pump(0.5f);
+            }
+        }
+
+        public static void BuildScene()
+        {
+            // The UI root's view is the component alone: its camera is a placeholder child.
+            s_UIRoot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UIRoot")).GetComponent<UIRoot>();
+            s_UIRoot.gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            new GameObject("GameStart").AddComponent<GameStart>();
+        }
+
+        static GameObject Find(string path)
+        {
+            Transform t = s_UIRoot.transform.Find(path);
+            GameObject go = t != null ? t.gameObject : EngineLoop.Find(path);
+            return go ?? throw new ArgumentException("nothing at " + path);
+        }
+
+        static bool Execute(string[] w, System.IO.TextWriter output)
+        {
+            switch (w[0])
+            {
+                case "click":
+                    Button button = Find(w[1]).GetComponent<Button>();
+                    if (button.interactable && button.isActiveAndEnabled)
+                    {
+                        button.onClick.Invoke();
+                    }
+                    break;
+                case "toggle":
+                    Find(w[1]).GetComponent<Toggle>().isOn = w[2] == "on";
+                    break;
+                case "type":
+                    InputField field = Find(w[1]).GetComponent<InputField>();
+                    field.text = string.Join(" ", w.Skip(2));
+                    field.onValueChanged.Invoke(field.text);
+                    field.onEndEdit.Invoke(field.text);
+                    break;
+                case "press":
+                case "drag":
+                case "release":
+                    GameObject target = Find(w[1]);
+                    var pos = new Vector2(float.Parse(w[2]), float.Parse(w[3]));
+                    EngineLoop.mousePosition = pos;
+                    var data = new PointerEventData(null) { position = pos, pressPosition = pos };
+                    foreach (IEventSystemHandler h in target.GetComponents<IEventSystemHandler>())
+                    {
+                        if (w[0] == "press" && h is IPointerDownHandler down)
+                        {
+                            down.OnPointerDown(data);
+                        }
+                        else if (w[0] == "drag" && h is IDragHandler drag)
+                        {
+                            drag.OnDrag(data);
+                        }
+                        else if (w[0] == "release" && h is IPointerUpHandler up)
+                        {
+                            up.OnPointerUp(data);
+                        }
+                    }
+                    break;
+                case "touch":
+                    EngineLoop.pointerTarget = Find(w[1]);
+                    TSingleton<InputMgr>.S.Touch(new Gesture());
+                    break;
+                case "key":
+                    EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+                    break;
+                case "back":
+                    EngineLoop.PressKey(KeyCode.Escape);
+                    break;
+                case "wait":
+                    Pump(float.Parse(w[1]));
+                    break;
+                case "screen":
+                    PrintScreen(output);
+                    break;
+                case "quit":
+                    EngineLoop.Broadcast("OnApplicationQuit");
+                    return false;
+                case "":
+                    break;
+                default:
+                    output.WriteLine("! unknown command " + w[0]);
+                    break;
+            }
+            return true;
+        }
+
+        // Every open panel with its texts and visible controls, then the toasts.
+        static void PrintScreen(System.IO.TextWriter output)
+        {
+            foreach (Transform panel in s_UIRoot.transform)
+            {
+                if (!panel.gameObject.activeSelf || panel.GetComponent<AbstractPanel>() == null)
+                {
+                    continue;
+                }
+                output.WriteLine("[" + panel.name + "]");
+                Describe(panel, panel.name, output);
+            }
+            foreach (Transform toast in s_UIRoot.transform)
+            {
+                if (toast.name == "FloatMessage")
+                {
+                    output.WriteLine("(toast) " + toast.GetComponent<Text>().text);
+                }
+            }
+        }
+
+        static void Describe(Transform t, string path, System.IO.TextWriter output)
+        {
+            foreach (Transform child in t)
+            {
+                if (!child.gameObject.activeSelf)
+                {
+                    continue;
+                }
+                string p = path + "/" + child.name;
+                var parts = new List<string>();
+                Text text = child.GetComponent<Text>();
+                if (text != null && !string.IsNullOrEmpty(text.text))
+                {
+                    parts.Add("\"" + text.text + "\"");
+                }
+                Button button = child.GetComponent<Button>();
+                if (button != null)
+                {
+                    parts.Add(button.interactable ? "button" : "button (off)");
+                }
+                Toggle toggle = child.GetComponent<Toggle>();
+                if (toggle != null)
+                {
+                    parts.Add("toggle " + (toggle.isOn ? "on" : "off"));
+                }
+                InputField input = child.GetComponent<InputField>();
+                if (input != null)
+                {
+                    parts.Add("input \"" + input.text + "\"");
+                }
+                if (parts.Count > 0)
+                {
+                    output.WriteLine("  " + p + ": " + string.Join(", ", parts));
+                }
+                Describe(child, p, output);
+            }
+        }
+    }
+}
