@@ -90,5 +90,147 @@ namespace Game.Tests
                 off.Stop();
             }
         }
+
+        // A fresh device registers: a guest, or the WeChat user of an authorization code.
+        static void NewUser(string wechatCode = null)
+        {
+            TDTableLoader.Load(CreditMgr.S.CombineMetaData(new TDTableMetaData[0]));
+            TSingleton<CreditServerMgr>.S.Init();
+            TSingleton<CreditTaskMgr>.S.Init();
+            TSingleton<CreditServerMgr>.S.InitUserInfo(wechatCode);
+            Assert.True(WaitFor(CreditEventID.OnCreditUserInfoFetched));
+        }
+
+        bool WaitForLog(string text, int count = 1)
+        {
+            return EngineLoop.RunUntil(() => Count(text) >= count, 10f);
+        }
+
+        int Count(string text)
+        {
+            string log = m_Out.ToString();
+            int n = 0;
+            for (int i = log.IndexOf(text); i >= 0; i = log.IndexOf(text, i + 1))
+            {
+                n++;
+            }
+            return n;
+        }
+
+
+        [Fact]
+        public void RegistrationFillsTheUserAndAFailedWechatOneFallsBackToAGuest()
+        {
+            string code = "code-" + Guid.NewGuid().ToString("N");
+            NewUser(code);
+            string wechatUser = CreditLocalData.data.userId;
+            Assert.False(string.IsNullOrEmpty(wechatUser));
+
+            // An authorization code serves one sign-in: the second device gets a toast and a guest account.
+            TestWorld.Reset();
+            NewUser(code);
+            Assert.Equal(1, Count("FloatMessage: 微信绑定失败"));
+            Assert.NotEqual(wechatUser, CreditLocalData.data.userId);
+            Assert.False(string.IsNullOrEmpty(CreditLocalData.data.userId));
+        }
+
+        [Fact]
+        public void MissionSubmitSetsThePointsAndWithdrawSpendsThem()
+        {
+            NewUser("code-" + Guid.NewGuid().ToString("N"));
+            object[] verified = null, progressed = null, error = null;
+            TSingleton<EventSystem>.S.Register(CreditEventID.OnCreditMissionVerified, (key, args) => verified = args);
+            TSingleton<EventSystem>.S.Register(CreditEventID.OnCreditWithdrawProgressed, (key, args) => progressed = args);
+            TSingleton<EventSystem>.S.Register(CreditEventID.OnCreditWithdrawError, (key, args) => error = args);
+            CreditLocalData.data.SetPtCount(999);
+
+            TSingleton<CreditServerMgr>.S.MissionSubmit("big_first_bonus", showDouble: true);
+            Assert.True(EngineLoop.RunUntil(() => verified != null, 10f));
+            Assert.Equal(30, ((CreditHttpPortData.Mission_Submit.SubData)verified[0]).current_coin);
+            Assert.True((bool)verified[1]);
+            Assert.Equal("30", CreditLocalData.data.strPt);
+
+            TSingleton<CreditServerMgr>.S.WithdrawRequest_WXPay("withdraw_0_3", "", "");
+            Assert.True(EngineLoop.RunUntil(() => progressed != null, 10f));
+            Assert.Equal("withdraw_0_3", progressed[0]);
+            Assert.Contains("withdraw_0_3", CreditLocalData.data.withdrawData.lstRecords);
+            Assert.Equal("0", CreditLocalData.data.strPt);
+
+            // The option allows one withdrawal.
+            TSingleton<CreditServerMgr>.S.WithdrawRequest_WXPay("withdraw_0_3", "", "");
+            Assert.True(EngineLoop.RunUntil(() => error != null, 10f));
+            Assert.Equal("该档位提现次数已用完", Uri.UnescapeDataString((string)error[0]));
+        }
+
+        [Fact]
+        public void ServerErrorsShowWhatTheirCodeCallsFor()
+        {
+            NewUser();
+            CreditServerMgr mgr = TSingleton<CreditServerMgr>.S;
+            const string popup = "no panel for CreditCommonPopPanel";
+
+            mgr.MissionSubmit("daily_daka");
+            mgr.MissionSubmit("daily_daka");
+            Assert.True(WaitForLog("FloatMessage: 当日红包超出次数限制"));
+
+            // -306..-301 open the message pop-up (-303: no WeChat bound).
+            int pops = Count(popup);
+            mgr.WithdrawRequest_WXPay("withdraw_1", "", "");
+            Assert.True(WaitForLog("请先绑定微信"));
+            Assert.Equal(pops + 1, Count(popup));
+
+            // Other codes are only logged.
+            mgr.MissionSubmitMultple("daily_daka", "no-such-record");
+            Assert.True(WaitForLog("-205 - "));
+            Assert.Equal(pops + 1, Count(popup));
+            Assert.Equal(1, Count("FloatMessage:"));
+
+            Environment.SetEnvironmentVariable("GAME_APP_VERSION", "0.9");
+            mgr.GetUserInfo();
+            Assert.True(WaitForLog("当前版本过旧"));
+            Environment.SetEnvironmentVariable("GAME_APP_VERSION", null);
+            Assert.Equal(pops + 2, Count(popup));
+
+            bool cancelled = false;
+            mgr.RequestUserCancel(() => cancelled = true);
+            Assert.True(EngineLoop.RunUntil(() => cancelled, 10f));
+            mgr.GetUserInfo();
+            Assert.True(WaitForLog("ID:" + CreditLocalData.data.userId));
+
+            // No server at all, then the server-fault and other statuses.
+            EngineLoop.ServerUrl = "http://127.0.0.1:" + FreePort();
+            mgr.GetUserInfo();
+            Assert.True(WaitForLog("FloatMessage: 服务器拒绝访问，请联系客服"));
+            TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditServerError, 502);
+            TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditServerError, 404);
+            Assert.Equal(1, Count("FloatMessage: 服务器异常，请联系客服"));
+            Assert.Equal(1, Count("FloatMessage: 服务器响应失败，请检查网络后重试"));
+        }
+
+        [Fact]
+        public void MissionFailuresShowTheirPopups()
+        {
+            NewUser();
+            CreditServerMgr mgr = TSingleton<CreditServerMgr>.S;
+            bool signed = false;
+            TSingleton<EventSystem>.S.Register(CreditEventID.OnCreditDoSign, (key, args) => signed = true);
+
+            mgr.MissionSubmit("big_level_redpack", 100000);
+            Assert.True(WaitForLog("超出限额"));
+
+            mgr.MissionSubmit("sign_1");
+            mgr.MissionSubmit("sign_1");
+            Assert.True(WaitForLog("今天已经签过到啦"));
+            Assert.True(signed);
+
+            // Daily limits: listed ids and id patterns toast; "act_chancedaily" and unknown ids do not.
+            const string daily = "当前奖励超出每日领取次数上限";
+            foreach (string id in new[] { "daily_daka", "golden_egg", "daily_egg", "luck_card", "act_chancedaily", "act_chancevideo" })
+            {
+                TSingleton<CreditTaskMgr>.S.HandleMissionFailed((int)CreditResponseDataCode.CODE_MISSION_DAILY_COUNT, id);
+            }
+            Assert.Equal(4, Count(daily));
+            Assert.Equal(10, CreditJackpotData.data.m_ADTask.current);
+        }
     }
 }
