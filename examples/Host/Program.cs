@@ -27,7 +27,7 @@ namespace Host
             for (int i = 0; i < Mathf.CeilToInt(seconds / EngineLoop.FrameTime); i++)
             {
                 EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(2);
+                System.Threading.Thread.Sleep(10);
             }
         }
 

@@ -18,14 +18,6 @@ namespace Game.Tests
 {
     public class CreditScreenTests : IDisposable
     {
-        static readonly Lazy<GameServer> s_Server = new Lazy<GameServer>(() =>
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return GameServer.Start(port);
-        });
         readonly StringWriter m_Out = new StringWriter();
         readonly TextWriter m_OldOut = Console.Out;
 
@@ -33,7 +25,7 @@ namespace Game.Tests
         public CreditScreenTests()
         {
             TestWorld.Reset();
-            EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
+            TestWorld.Server();
             Console.SetOut(m_Out);
             new GameObject("UIRoot").AddComponent<UIRoot>();
             TDTableLoader.Load(CreditMgr.S.CombineMetaData(new TDTableMetaData[0]));

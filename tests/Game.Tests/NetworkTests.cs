@@ -12,29 +12,19 @@ namespace Game.Tests
 {
     public class NetworkTests : IDisposable
     {
-        static readonly Lazy<GameServer> s_Server = new Lazy<GameServer>(() => GameServer.Start(FreePort()));
         readonly StringWriter m_Out = new StringWriter();
         readonly TextWriter m_OldOut = Console.Out;
 
         public NetworkTests()
         {
             TestWorld.Reset();
-            EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
+            TestWorld.Server();
             Console.SetOut(m_Out);
         }
 
         public void Dispose()
         {
             Console.SetOut(m_OldOut);
-        }
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         static bool WaitFor<T>(T id) where T : IConvertible
@@ -58,7 +48,7 @@ namespace Game.Tests
             Assert.Equal(0.5f, data.GetOrchardOpen());
 
             // A handler that has not fetched (the server gone) answers from the cached reply.
-            EngineLoop.ServerUrl = "http://127.0.0.1:" + FreePort();
+            EngineLoop.ServerUrl = "http://127.0.0.1:" + TestWorld.FreePort();
             var rows = new CreditRCRankingParamHandler().GetRankDatas();
             Assert.Equal(3, rows.Count);
             Assert.Equal("小鱼", rows[0].name);
@@ -70,7 +60,7 @@ namespace Game.Tests
             string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(path, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData.json"))
                 .Replace("\"vivo_rewardtointer_switch\": \"true\"", "\"vivo_rewardtointer_switch\": \"false\""));
-            GameServer off = GameServer.Start(FreePort(), path);
+            GameServer off = GameServer.Start(TestWorld.FreePort(), path);
             try
             {
                 // Off from the remote turns it off; on from the remote does not turn it back on.
@@ -80,7 +70,7 @@ namespace Game.Tests
                 Assert.True(mgr.vivoRewardToInterHandler.tointer);
                 Assert.True(EngineLoop.RunUntil(() => !mgr.vivoRewardToInterHandler.tointer, 10f));
 
-                EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
+                TestWorld.Server();
                 mgr.Init();
                 EngineLoop.RunUntil(() => false, 1f);
                 Assert.False(mgr.vivoRewardToInterHandler.tointer);
@@ -198,7 +188,7 @@ namespace Game.Tests
             Assert.True(WaitForLog("ID:" + CreditLocalData.data.userId));
 
             // No server at all, then the server-fault and other statuses.
-            EngineLoop.ServerUrl = "http://127.0.0.1:" + FreePort();
+            EngineLoop.ServerUrl = "http://127.0.0.1:" + TestWorld.FreePort();
             mgr.GetUserInfo();
             Assert.True(WaitForLog("FloatMessage: 服务器拒绝访问，请联系客服"));
             TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditServerError, 502);

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Ixberex;
+using StandInServer;
 using UnityEngine;
 
 namespace Game.Tests
@@ -10,6 +13,24 @@ namespace Game.Tests
     // PlayerPrefs, and the game's singletons and loaded data.
     public static class TestWorld
     {
+        static readonly Lazy<GameServer> s_Server = new Lazy<GameServer>(() => GameServer.Start(FreePort()));
+
+        // The servers' stand-in, shared by the tests, with every request of the game pointed at it.
+        public static GameServer Server()
+        {
+            EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
+            return s_Server.Value;
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         public static string Reset()
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
