@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.Equal(5, local.activityDrawData.GetFakeDrawTarget());
 
             CreditActivityDrawData active = local.activityDrawData;
-            Assert.Equal(7, active.GetTarget("withdraw_active_7"));
+            Assert.Equal(7, active.GetTarget("withdraw_20"));
             active.ResetDailyValue();
             active.ResetDailyValue();
             Assert.Equal(2, active.activeDayCountNew);
