@@ -123,6 +123,105 @@ namespace Game.Tests
             Assert.Equal("3", RangersAndroidClient.sentEvents[1].Value["label"]);
         }
 
+        // The BXN activity after the remote data (listing `channel`) and the user info.
+        static FloatBXMgr OpenFloatBX(string channel)
+        {
+            FloatBXMgr.S.Init();
+            TSingleton<CreditRemoteConfMgr>.S.floatBxRcHandler = new FloatBXRcHandler { remoteData = new FloatBXRcHandler.Data { channelList = { channel } } };
+            EventSystem.S.Send((int)CreditEventID.OnBxRemoteFetched);
+            EventSystem.S.Send(CreditEventID.OnCreditUserInfoFetched);
+            return FloatBXMgr.S;
+        }
+
+        static List<string> WatchShownScenes()
+        {
+            var shown = new List<string>();
+            RichOXManager.Instance.OnEvent += (s, e) => shown.Add(e.RichOXEvent.GetValue());
+            return shown;
+        }
+
+        [Fact]
+        public void FloatBXOpensAfterRemoteDataAndUserInfoOnlyForAListedChannel()
+        {
+            TestWorld.Reset();
+            FloatBXMgr.S.Init();
+            EventSystem.S.Send(CreditEventID.OnCreditUserInfoFetched);
+            Assert.False(FloatBXMgr.S.open);
+            Assert.False(OpenFloatBX("huawei").open);
+            TestWorld.Reset();
+            Assert.True(OpenFloatBX(CustomExtensions.GetSDKChannel()).open);
+        }
+
+        [Fact]
+        public void CclDialogShowsOncePerDayKeyFromTenYuan()
+        {
+            TestWorld.Reset();
+            List<string> shown = WatchShownScenes();
+            FloatBXMgr bx = OpenFloatBX(CustomExtensions.GetSDKChannel());
+            CreditLocalData.data.SetPtCount(1000);
+            bx.CheckDailogSceneShow();
+            bx.ResetDailyData();
+            CreditLocalData.data.SetPtCount(999);
+            bx.CheckDailogSceneShow();
+            CreditLocalData.data.SetPtCount(1000);
+            bx.CheckDailogSceneShow();
+            bx.CheckDailogSceneShow();
+            Assert.Single(shown.FindAll(id => id == FloatBXNAdHandler.cclDialogSceneId));
+            bx.ResetDailyData();
+            bx.CheckDailogSceneShow();
+            Assert.Equal(2, shown.FindAll(id => id == FloatBXNAdHandler.cclDialogSceneId).Count);
+        }
+
+        [Fact]
+        public void OrchardWaterValuesAndTheFirstWaterPop()
+        {
+            TestWorld.Reset();
+            new GameObject("UIRoot").AddComponent<UIRoot>();
+            CreditGamePanels.RegisterPanels();
+            FloatBXMgr bx;
+            try
+            {
+                Environment.SetEnvironmentVariable("GAME_APP_VERSION", "1.0.4");
+                bx = OpenFloatBX(CustomExtensions.GetSDKChannel());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_APP_VERSION", null);
+            }
+            Assert.False(bx.FruitOpen());
+            bx.LoadOrchardFloatAd(-100, 300);
+            Assert.True(bx.FruitOpen());
+            Assert.Equal(0f, bx.GetNowWaterValue());
+            Assert.Equal(FloatScene.interActiveMax, bx.GetAllWaterValue());
+            bx.SendClickWater();
+            Assert.Equal(1f, bx.GetNowWaterValue());
+            AbstractPanel pop = UIMgr.S.FindPanel(UIID.OrchardGuidePanel);
+            pop.transform.Find("m_Btn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Null(UIMgr.S.FindPanel(UIID.OrchardGuidePanel));
+            bx.SendClickWater();
+            Assert.Null(UIMgr.S.FindPanel(UIID.OrchardGuidePanel));
+            Assert.False(bx.FruitDailyFinish());
+        }
+
+        [Fact]
+        public void CreditSignFetchesWhileBelowFinishedAndShowsTheDialogAtStatus1()
+        {
+            TestWorld.Reset();
+            List<string> shown = WatchShownScenes();
+            FloatBXMgr bx = OpenFloatBX(CustomExtensions.GetSDKChannel());
+            CreditSignMgr sign = CreditSignMgr.S;
+            sign.AddSignRedpackCount(1);
+            Assert.Equal(-1, sign.GetSignState());
+            bx.LoadSignScene(-100, 300);
+            sign.AddSignRedpackCount(1);
+            Assert.Equal(0, sign.GetSignState());
+            Assert.Equal(FloatScene.missionTarget - 2, sign.GetSignNeedCount());
+            sign.AddSignRedpackCount(FloatScene.missionTarget);
+            sign.AddSignRedpackCount(1);
+            Assert.Equal(1, sign.GetSignState());
+            Assert.Single(shown.FindAll(id => id == FloatBXNAdHandler.signDialogSceneId));
+        }
+
         [Fact]
         public void OXSignFetchesWhileBelowFinishedAndShowsTheDialogAtStatus1()
         {
