@@ -1,111 +1,45 @@
-// Stand-in for the Dsp ad network SDK (DspMob): its client interfaces, its interstitial and banner ads
-// and the platform client behind ClientFactory. No network here: an ad loads and shows at once and
-// raises its events in order (loaded; shown, started, completed, rewarded, closed).
+// Stand-in for the Dsp ad network SDK's platform side: the clients behind ClientFactory. No network
+// here: an ad loads and shows at once and raises its events in order (loaded; shown, started,
+// completed, rewarded, closed).
 using System;
 using Dsp.Api;
 using Dsp.Common;
-using Dsp.Platforms;
-
-namespace Dsp.Common
-{
-    public interface IRewardedVideoClient
-    {
-        event EventHandler<EventArgs> OnAdLoaded;
-        event EventHandler<EventArgs> OnAdShown;
-        event EventHandler<EventArgs> OnAdClicked;
-        event EventHandler<EventArgs> OnAdClosed;
-        event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        event EventHandler<EventArgs> OnVideoStarted;
-        event EventHandler<EventArgs> OnVideoCompleted;
-        event EventHandler<RewardedEventArgs> OnRewarded;
-
-        void SetBidFloor(float bid);
-        void SetOrientation(int orientation);
-        void Load();
-        bool IsReady();
-        void Show();
-        void Destroy();
-    }
-
-    public interface INativeAdDataClient
-    {
-        string GetTitle();
-        string GetDesc();
-        string GetCallToAction();
-        string GetIconUrl();
-        string GetImageUrl();
-        double GetRating();
-        string GetAdvertiser();
-    }
-
-    public interface IRewardItemClient
-    {
-        string GetRewardType();
-        int GetAmount();
-    }
-}
-
-namespace Dsp.Api
-{
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string ExchangeAdError { get; set; }
-    }
-
-    public static class DspMob
-    {
-        public static string appId { get; private set; }
-
-        public static void Init(string appId, string token, string pubName, string domain)
-        {
-            DspMob.appId = appId;
-        }
-    }
-
-    public class DspInterstitialAd : DspAdClient
-    {
-        public DspInterstitialAd() : base(false, true)
-        {
-        }
-
-        public void Request()
-        {
-            Load();
-        }
-    }
-
-    /// <summary>
-    /// A shown banner stays up until it is destroyed.
-    /// </summary>
-    public class DspBannerAd : DspAdClient
-    {
-        public DspBannerAd() : base(false, false)
-        {
-        }
-
-        public void SetAdSize(int size)
-        {
-        }
-
-        public void Request()
-        {
-            Load();
-        }
-
-        public void Show(int x, int y)
-        {
-            Show();
-        }
-    }
-}
 
 namespace Dsp.Platforms
 {
     public static class ClientFactory
     {
+        public static IMobClient BuildMobClient()
+        {
+            return new DspMobClient();
+        }
+
         public static IRewardedVideoClient BuildRewardedVideoClient()
         {
             return new DspAdClient(true, true);
+        }
+
+        public static IInterstitialClient BuildInterstitialClient()
+        {
+            return new DspAdClient(false, true);
+        }
+
+        /// <summary>
+        /// A shown banner stays up until it is destroyed.
+        /// </summary>
+        public static IBannerClient BuildBannerClient()
+        {
+            return new DspAdClient(false, false);
+        }
+    }
+
+    public class DspMobClient : IMobClient
+    {
+        public static string appId { get; private set; }
+
+        public void Init(string appId, string token, string pubName, string domain)
+        {
+            DspMobClient.appId = appId;
         }
     }
 
@@ -113,7 +47,7 @@ namespace Dsp.Platforms
     /// One ad of the network. A load fails while the SDK has no app id; a shown ad is spent, so
     /// it must load again before the next show.
     /// </summary>
-    public class DspAdClient : IRewardedVideoClient
+    public class DspAdClient : IRewardedVideoClient, IInterstitialClient, IBannerClient
     {
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdShown;
@@ -143,13 +77,17 @@ namespace Dsp.Platforms
         {
         }
 
+        public void SetAdSize(int size)
+        {
+        }
+
         public void Load()
         {
             if (m_Destroyed)
             {
                 return;
             }
-            if (string.IsNullOrEmpty(DspMob.appId))
+            if (string.IsNullOrEmpty(DspMobClient.appId))
             {
                 OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { ExchangeAdError = "no app id: DspMob.Init first" });
                 return;
@@ -161,6 +99,11 @@ namespace Dsp.Platforms
         public bool IsReady()
         {
             return m_Loaded && !m_Destroyed;
+        }
+
+        public void Show(int x, int y)
+        {
+            Show();
         }
 
         public void Show()

@@ -1,0 +1,9 @@
+using System;
+
+namespace Dsp.Api
+{
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string ExchangeAdError { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dsp.Common
+{
+    public interface IMobClient
+    {
+        void Init(string appId, string token, string pubName, string domain);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dsp.Common
+{
+    public interface IRewardItemClient
+    {
+        string GetRewardType();
+        int GetAmount();
+    }
+}
