@@ -1,6 +1,7 @@
-// Stand-in for the share / WeChat sign-in SDK: no WeChat here, so a share is logged and a sign-in
+// Stand-in for the share / WeChat sign-in SDK: no WeChat here, so a share is recorded and a sign-in
 // succeeds (code 1) with a fresh token.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Ixberex
@@ -22,13 +23,16 @@ namespace Ixberex
 
     public class WeShareMgr : TSingleton<WeShareMgr>
     {
+        public readonly List<string> shares = new List<string>();
+
         public void Init()
         {
         }
 
         public void ShareWebPage(ShareType type, SharePlace place, string url, string title, string desc, int iconResId)
         {
-            Debug.Log("share " + type + "/" + place + " " + title + " " + url);
+            shares.Add(type + "/" + place + " " + title + " " + desc + " " + url);
+            Debug.Log("share " + shares[shares.Count - 1]);
         }
 
         public int GetResIdFromName(string name)

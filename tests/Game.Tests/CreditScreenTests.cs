@@ -110,7 +110,7 @@ namespace Game.Tests
 
             BigInteger pts = data.GetPts();
             CreditMgr.S.DoShare();
-            Assert.Contains("share WeChat/Session", m_Out.ToString());
+            Assert.StartsWith("WeChat/Session", Assert.Single(WeShareMgr.S.shares));
             Assert.True(data.GetPts() > pts);
 
             string staged = CreditUtils.GetStagedMissionId("big_level_redpack_daily");
