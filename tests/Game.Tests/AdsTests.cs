@@ -177,7 +177,7 @@ namespace Game.Tests
         {
             TestWorld.Reset();
             new GameObject("UIRoot").AddComponent<UIRoot>();
-            CreditGamePanels.RegisterPanels();
+            GameStart.RegisterPanels();
             FloatBXMgr bx;
             try
             {

@@ -552,7 +552,7 @@ namespace SydaTia.Game
             m_SignDialogScene = new DialogScene(signDialogSceneId);
             m_SignDialogScene.OnLoaded += (sender, args) =>
             {
-                m_DialogSceneLoaded = true;
+                m_SignDialogSceneLoaded = true;
                 Log.i("sign DialogScene Loaded");
             };
             m_SignDialogScene.OnShown += (sender, args) =>
@@ -673,7 +673,7 @@ namespace SydaTia.Game
 
         public void ShowSignDialog()
         {
-            if (!m_DialogSceneLoaded)
+            if (!m_SignDialogSceneLoaded)
             {
                 return;
             }
