@@ -63,11 +63,6 @@ namespace Ixberex
 
         public bool isShowing => m_IsShowing;
 
-        /// <summary>
-        /// The error of the last failed load; null again once a new load starts.
-        /// </summary>
-        public string loadError { get; private set; }
-
         public void BindAdInterface(AdInterface adInterface)
         {
             m_AdInterface = adInterface;
@@ -75,7 +70,6 @@ namespace Ixberex
 
         public bool PreLoadAd()
         {
-            loadError = null;
             return DoPreLoadAd();
         }
 
@@ -107,7 +101,6 @@ namespace Ixberex
 
         protected void HandleOnAdFailedToLoad(string error)
         {
-            loadError = error;
             Log.w(GetType().Name + " failed to load: " + error);
             Raise(AdEvent.FailedToLoad);
         }

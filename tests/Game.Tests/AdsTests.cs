@@ -45,15 +45,14 @@ namespace Game.Tests
         public void RewardedVideoShowsOnceRewardsAndIsRebuiltUnloaded()
         {
             TestWorld.Reset();
-            AdsMgr ads = InitAds("");
-            Assert.NotNull(ads.GetHandler("Reward0").loadError);
+            List<AdEvent> failed = Watch(InitAds("").GetHandler("Reward0"));
             bool? finished = null;
             "ActDaily".PlayAd(ok => finished = ok, "Reward0", "MainReward");
             Assert.False(finished);
+            Assert.Equal(new[] { AdEvent.FailedToLoad }, failed);
 
             TestWorld.Reset();
-            ads = InitAds();
-            AdHandler handler = ads.GetHandler("Reward0");
+            AdHandler handler = InitAds().GetHandler("Reward0");
             List<AdEvent> seen = Watch(handler);
             Assert.True(handler.isAdReady);
             "ActDaily".PlayAd(ok => finished = ok, "Reward0", "MainReward");
