@@ -74,6 +74,7 @@ namespace Game.Tests
             Assert.Equal(new[] { AdEvent.Opened, AdEvent.Closed, AdEvent.Rewarded }, seen);
             AdHelper.S.ShowInterAD("InterFace", "Inter0");
             Assert.Equal(1, rewards);
+            Assert.Equal(2, seen.FindAll(e => e == AdEvent.Opened).Count);
 
             EventSystem.S.Register(SDKEventID.OnFullMixViewClosed, (key, args) => mixClosed++);
             AdHelper.S.ShowMixFullScreen("FullscreenMixViewReward", () => rewards++);
