@@ -98,11 +98,12 @@ namespace Game.Tests
             Launch();
             CreditLocalData data = CreditLocalData.data;
             Assert.NotEmpty(data.userId);
-            Assert.Contains(data.inviteCode, (string)Field(CreditMgr.S, "m_ShareDesc"));
 
             BigInteger pts = data.GetPts();
             CreditMgr.S.DoShare();
-            Assert.StartsWith("WeChat/Session", Assert.Single(WeShareMgr.S.shares));
+            string share = Assert.Single(WeShareMgr.S.shares);
+            Assert.StartsWith("WeChat/Session", share);
+            Assert.Contains(data.inviteCode, share);
             Assert.True(data.GetPts() > pts);
 
             string staged = CreditUtils.GetStagedMissionId("big_level_redpack_daily");
