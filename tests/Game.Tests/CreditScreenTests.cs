@@ -206,10 +206,8 @@ namespace Game.Tests
             Click(panel, "m_BtnWithdraw");
             Assert.True(Sent(CreditEventID.OnCreditWithdrawProgressed, a => (string)a[0] == small.missionId));
 
-            // The server offers no watch-ad option, so one item is turned into it.
             CreditLocalData.data.SetPtCount(100000);
-            items.Last().UpdateItem(0, new CreditWithdrawItemData { missionId = TDConditionTable.GetWatchAdCondition().GetMissionId(0), cash = 1, needPt = 100 });
-            select(i => i == items.Last());
+            select(i => i.missionId == TDConditionTable.GetWatchAdCondition().GetMissionId(0));
             Click(panel, "m_BtnWithdraw");
             Assert.True(Toasted("提现条件未完成"));
         }
