@@ -90,27 +90,17 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// Clears the item with MatchCount - 1 others of its kind; false when it has no match.
+        /// Clears the item with MatchCount - 1 others of its kind (an item FindMatchItems gave).
         /// </summary>
-        public bool AutoClearItem(ClassicGridItem item)
+        public void AutoClearItem(ClassicGridItem item)
         {
-            if (!m_Items.Contains(item))
-            {
-                return false;
-            }
-            List<ClassicGridItem> match = m_Items.FindAll(p => p.type == item.type && p != item);
-            if (match.Count < MatchCount - 1)
-            {
-                return false;
-            }
-            match = match.GetRange(0, MatchCount - 1);
+            List<ClassicGridItem> match = m_Items.FindAll(p => p.type == item.type && p != item).GetRange(0, MatchCount - 1);
             match.Add(item);
             foreach (ClassicGridItem cleared in match)
             {
                 m_Items.Remove(cleared);
                 UnityEngine.Object.Destroy(cleared.gameObject);
             }
-            return true;
         }
     }
 
