@@ -15,10 +15,6 @@ namespace SydaTia.Game
         /// </summary>
         public static WithdrawConditionHandler WithdrawConditionHandlerSelector(string missionId)
         {
-            if (string.IsNullOrEmpty(missionId))
-            {
-                return null;
-            }
             if (TDConditionTable.GetWatchAdCondition().GetMissionId(0) == missionId ||
                 TDConditionTable.GetActiveCondition().CheckHasMissionId(missionId) ||
                 TDConditionTable.GetFakeDrawCondition().CheckHasMissionId(missionId))
@@ -36,12 +32,12 @@ namespace SydaTia.Game
 
         public bool IsConditionItem()
         {
-            return m_ConditionItem != null && m_ConditionItem.IsConditionItem();
+            return m_ConditionItem.IsConditionItem();
         }
 
         public bool MissionComplete()
         {
-            return m_ConditionItem != null && m_ConditionItem.MissionComplete();
+            return m_ConditionItem.MissionComplete();
         }
     }
 }
