@@ -7,7 +7,6 @@ namespace Ixberex
         public enum RealNameAgeType
         {
             None,
-            Minor,
             Adult,
         }
     }
