@@ -412,7 +412,7 @@ namespace StandInServer
             };
         }
 
-        // Coins needed: "need_coin" of the mission, else its amount at the exchange rate.
+        // Coins needed: "need_coin" of the mission, else its amount at the exchange rate, truncated as the game counts it.
         private JsonNode Withdraw(JsonObject a, bool wxPay)
         {
             User u = GetUser(a);
@@ -435,7 +435,7 @@ namespace StandInServer
             {
                 throw new Fail(WITHDRAW_LIMIT, "该档位提现次数已用完");
             }
-            int need = m["need_coin"] != null ? I(m, "need_coin") : (int)Math.Round(D(m, "amount") * I(m_Conf, "exchange_rate"));
+            int need = m["need_coin"] != null ? I(m, "need_coin") : (int)(D(m, "amount") * I(m_Conf, "exchange_rate"));
             if (need > u.coin)
             {
                 throw new Fail(COIN_NOT_ENOUGH, "金币不足");
