@@ -13,7 +13,6 @@ namespace CreditHttpPortData
         public string invite_code;
         public int coin;
         public double cash;
-        public bool is_new_user;
     }
 
     public class UserDataReceive
@@ -49,7 +48,6 @@ namespace CreditHttpPortData
             public string id;
             public string mission_id;
             public int bonus;
-            public long created_at;
         }
     }
 
@@ -137,7 +135,6 @@ namespace CreditHttpPortData
             public string name;
             public string limit_type;
             public double bonus;
-            public int limit;
         }
     }
 
@@ -293,7 +290,6 @@ namespace CreditHttpPortData
         {
             public int valid;
             public int total;
-            public List<UserData> invitees;
         }
     }
 

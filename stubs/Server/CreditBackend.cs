@@ -142,7 +142,7 @@ namespace StandInServer
             }
             u = NewUser(device, "游客");
             BindInviter(u, S(a, "inviter_code"));
-            return UserJson(u, true);
+            return UserJson(u);
         }
 
         // A WeChat authorization code is good for one sign-in; the account is the code's WeChat user.
@@ -160,7 +160,7 @@ namespace StandInServer
             u = NewUser(device, "微信用户");
             u.wechat = wechat;
             BindInviter(u, S(a, "inviter_code"));
-            return UserJson(u, true);
+            return UserJson(u);
         }
 
         private JsonNode BindSocial(JsonObject a)
@@ -232,12 +232,12 @@ namespace StandInServer
             return u;
         }
 
-        private static JsonObject UserJson(User u, bool isNew = false)
+        private static JsonObject UserJson(User u)
         {
             return new JsonObject
             {
                 ["id"] = u.id, ["nickname"] = u.nickname, ["head_img_url"] = "", ["wechat_id"] = u.wechat,
-                ["invite_code"] = u.inviteCode, ["coin"] = u.coin, ["cash"] = u.cash, ["is_new_user"] = isNew
+                ["invite_code"] = u.inviteCode, ["coin"] = u.coin, ["cash"] = u.cash
             };
         }
 
@@ -394,7 +394,7 @@ namespace StandInServer
 
         private static JsonObject RecordJson(Record r)
         {
-            return new JsonObject { ["id"] = r.id, ["mission_id"] = r.missionId, ["bonus"] = r.bonus, ["created_at"] = r.time };
+            return new JsonObject { ["id"] = r.id, ["mission_id"] = r.missionId, ["bonus"] = r.bonus };
         }
 
         /* withdraw and exchange */
@@ -485,17 +485,12 @@ namespace StandInServer
             return new JsonObject { ["current_coin"] = u.coin, ["user"] = UserJson(u) };
         }
 
-        // An invitee counts as valid once bound to WeChat; "detail" adds the invitees.
+        // An invitee counts as valid once bound to WeChat.
         private JsonNode InviteRecord(JsonObject a)
         {
             User u = GetUser(a);
             var invitees = u.invitees.Select(id => m_Users[id]).ToList();
-            var data = new JsonObject { ["valid"] = invitees.Count(p => p.wechat != ""), ["total"] = invitees.Count };
-            if (B(a, "detail"))
-            {
-                data["invitees"] = Arr(invitees.Select(p => (JsonNode)UserJson(p)));
-            }
-            return data;
+            return new JsonObject { ["valid"] = invitees.Count(p => p.wechat != ""), ["total"] = invitees.Count };
         }
 
         private static JsonNode KeyValue(User u, string key)
