@@ -119,11 +119,7 @@ namespace Ixberex
             base.Init(channelId);
             FetchValue("withdraw_mission_ids", v =>
             {
-                Data data = JsonMapper.ToObject<Data>(v);
-                if (data.missionList != null)
-                {
-                    remoteData = data;
-                }
+                remoteData = JsonMapper.ToObject<Data>(v);
             });
         }
     }
@@ -159,34 +155,24 @@ namespace Ixberex
             base.Init(channelId);
             FetchValue("auto_clear", v =>
             {
-                Data data = JsonMapper.ToObject<Data>(v);
-                remoteData = data;
-                if (remoteData.channel == null)
-                {
-                    remoteData.channel = new List<string>();
-                }
+                remoteData = JsonMapper.ToObject<Data>(v);
                 TSingleton<EventSystem>.S.Send(EventID.OnAutoRemoteFetched);
             });
         }
     }
 
+    // Values nothing in the game reads: the keys are not fetched.
     public class CreditRCAdCDHandler : CreditRCHandler
     {
-        private string m_Key;
-
         public CreditRCAdCDHandler(string key)
         {
-            m_Key = key;
         }
     }
 
     public class CreditRCOneValueHandler<T> : CreditRCHandler
     {
-        private string m_Key;
-
         public CreditRCOneValueHandler(string key)
         {
-            m_Key = key;
         }
     }
 
