@@ -65,7 +65,6 @@ namespace Ixberex
 		public LuckyRedpackRemoteConfig luckyRedpackRemoteConfig = null;
 		public CreditXiaomanHandler xiaomanHandler = null;
 		public CreditAutoClearHandler autoClearRemoteHandler = null;
-		public CreditRCRankingParamHandler rankingParamHandler = null;
 		public CreditVivoRewardToInterHandler vivoRewardToInterHandler = null;
 
 		private Dictionary<string, string> m_Headers = new Dictionary<string, string>();
@@ -146,7 +145,7 @@ namespace Ixberex
 			luckyRedpackRemoteConfig = RegisterHandler(wid, new LuckyRedpackRemoteConfig());
 			xiaomanHandler = RegisterHandler(wid, new CreditXiaomanHandler());
 			autoClearRemoteHandler = RegisterHandler(wid, new CreditAutoClearHandler());
-			rankingParamHandler = RegisterHandler(wid, new CreditRCRankingParamHandler());
+			RegisterHandler(wid, new CreditRCRankingParamHandler());
 			vivoRewardToInterHandler = RegisterHandler(wid, new CreditVivoRewardToInterHandler());
 		}
 
