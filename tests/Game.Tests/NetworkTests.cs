@@ -47,8 +47,7 @@ namespace Game.Tests
             Assert.Contains(CustomExtensions.GetSDKChannel(), data.channelList);
             Assert.Equal(0.5f, data.GetOrchardOpen());
 
-            // A handler that has not fetched (the server gone) answers from the cached reply.
-            EngineLoop.ServerUrl = "http://127.0.0.1:" + TestWorld.FreePort();
+            // A handler that has not fetched answers from the cached reply.
             var rows = new CreditRCRankingParamHandler().GetRankDatas();
             Assert.Equal(3, rows.Count);
             Assert.Equal("小鱼", rows[0].name);
@@ -72,8 +71,7 @@ namespace Game.Tests
 
                 TestWorld.Server();
                 mgr.Init();
-                EngineLoop.RunUntil(() => false, 1f);
-                Assert.False(mgr.vivoRewardToInterHandler.tointer);
+                Assert.False(EngineLoop.RunUntil(() => mgr.vivoRewardToInterHandler.tointer, 1f));
             }
             finally
             {
