@@ -11,8 +11,8 @@ namespace Ixberex
     /// One method per credit backend request: POST serverUrl + "/credit/&lt;Method&gt;" with the
     /// parameters by name in a JSON body, the reply parsed into its CreditHttpPortData type and handed
     /// to the callback whatever its code. Without a usable reply the callback is skipped:
-    /// OnCreditRequestTimeout on a timeout, else OnCreditServerError with the HTTP status (-1 when
-    /// no reply came).
+    /// OnCreditRequestTimeout with its mission id (else its method) on a timeout, else
+    /// OnCreditServerError with the HTTP status (-1 when no reply came).
     /// </summary>
     public class CreditHttpHandler
     {
@@ -249,7 +249,7 @@ namespace Ixberex
                 RequestException error = reject as RequestException;
                 if (error != null && error.IsTimeout)
                 {
-                    TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditRequestTimeout, method);
+                    TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditRequestTimeout, (body.ContainsKey("mission_id") ? body["mission_id"] : null) ?? method);
                 }
                 else
                 {
