@@ -35,7 +35,6 @@ namespace Ixberex
         {
             activityDrawData.SetDirtyRecorder(this);
             creditAdRewardData.SetDirtyRecorder(this);
-            inviteActivityData.SetDirtyRecorder(this);
             taskData.SetDirtyRecorder(this);
             achievementData.SetDirtyRecorder(this);
             signData.SetDirtyRecorder(this);
@@ -249,23 +248,17 @@ namespace Ixberex
         }
     }
 
-    public class CreditInviteActivityData : DataDirtyHandler
+    /// <summary>
+    /// Nothing in this version reads an invite record of its own; the jackpot keeps the valid count.
+    /// </summary>
+    public class CreditInviteActivityData
     {
-        public int valid;
-        public int total;
-        public int dayStartValid;
-
         public void ResetDailyValue()
         {
-            dayStartValid = valid;
-            SetDataDirty();
         }
 
         public void UpdateRecord(CreditHttpPortData.Get_Invitation_Record.DataReceive record)
         {
-            valid = record.data.valid;
-            total = record.data.total;
-            SetDataDirty();
         }
     }
 
@@ -379,17 +372,11 @@ namespace Ixberex
     public class CreditSignData : DataDirtyHandler
     {
         public string lastSignDay = "";
-        public int signCount;
 
         public void DoSign()
         {
-            string today = DateTime.Now.ToString("yyyyMMdd");
-            if (lastSignDay != today)
-            {
-                lastSignDay = today;
-                signCount++;
-                SetDataDirty();
-            }
+            lastSignDay = DateTime.Now.ToString("yyyyMMdd");
+            SetDataDirty();
         }
     }
 

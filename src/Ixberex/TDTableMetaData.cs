@@ -127,23 +127,5 @@ namespace Ixberex
             m_FieldPending = false;
             return value;
         }
-
-        public int ReadInt()
-        {
-            string value = ReadString();
-            return string.IsNullOrEmpty(value) ? 0 : int.Parse(value);
-        }
-
-        public float ReadFloat()
-        {
-            string value = ReadString();
-            return string.IsNullOrEmpty(value) ? 0 : float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        public bool ReadBool()
-        {
-            string value = ReadString().Trim();
-            return value == "1" || value.ToLower() == "true";
-        }
     }
 }

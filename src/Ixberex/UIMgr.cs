@@ -165,18 +165,15 @@ namespace Ixberex
         {
             public int id;
             public string viewPath;
-            public bool abMode;
         }
 
-        private static bool m_ABMode;
         private static Dictionary<int, PanelData> m_PanelDatas = new Dictionary<int, PanelData>();
 
         /// <summary>
-        /// Applies to the registrations that follow.
+        /// Nothing in this version reads the AB mode of a registration.
         /// </summary>
         public static void SetABMode(bool abMode)
         {
-            m_ABMode = abMode;
         }
 
         public static void AddPanelData<T>(T id, object data, string viewPath) where T : IConvertible
@@ -184,7 +181,6 @@ namespace Ixberex
             PanelData panelData = new PanelData();
             panelData.id = id.ToInt32(null);
             panelData.viewPath = viewPath;
-            panelData.abMode = m_ABMode;
             m_PanelDatas[panelData.id] = panelData;
         }
 

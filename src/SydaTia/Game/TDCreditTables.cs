@@ -421,16 +421,17 @@ namespace SydaTia.Game
 	{
 		public static readonly TDTableMetaData metaData = new TDTableMetaData(Parse, "creditJackpotItem");
 		public static List<TDCreditMissionRow> dataList = new List<TDCreditMissionRow>();
-		private static Dictionary<string, TDCreditMissionRow> m_ServerDict = new Dictionary<string, TDCreditMissionRow>();
 
 		public static void Parse(byte[] fileData)
 		{
 			dataList = TDCreditRow.Parse<TDCreditMissionRow>(fileData);
 		}
 
+		/// <summary>
+		/// No lookup of this table by server id is made in this version.
+		/// </summary>
 		public static void InitServerDict()
 		{
-			m_ServerDict = TDCreditMissionRow.ServerDict(dataList);
 		}
 	}
 
