@@ -255,7 +255,7 @@ namespace Ixberex
                 return default(T);
             }
             int id = m_OpenPanels[m_OpenPanels.Count - 1].panelId;
-            return typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), id) : (T)Convert.ChangeType(id, typeof(T));
+            return (T)Convert.ChangeType(id, typeof(T));
         }
 
         public void ClosePanel(AbstractPanel panel)

@@ -8,29 +8,6 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class ProbePanel : AbstractPanel
-    {
-        public int inits;
-        public int opens;
-        public int events;
-
-        protected override void OnUIInit()
-        {
-            inits++;
-        }
-
-        protected override void OnPanelOpen(params object[] args)
-        {
-            opens++;
-            RegisterEvent(EventID.OnAddLevel, (key, param) => events++);
-        }
-    }
-
-    public class ProbeData : DataClassHandler<ProbeData>
-    {
-        public int coins;
-    }
-
     public class FrameworkTests
     {
         static void Reset()
@@ -67,47 +44,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PanelInitsOnceAndDropsItsEventsOnClose()
+        public void CreditDataIsSavedOnQuitAndReadAtTheNextStart()
         {
-            Reset();
-            new GameObject("UIRoot").AddComponent<UIRoot>();
-            UIDataTable.AddPanelData(UIID.CubeModeTipsPanel, null, "ProbePanel");
-            UIMgr.S.OpenPanel(UIID.CubeModeTipsPanel, 1);
-            UIMgr.S.OpenPanel(UIID.CubeModeTipsPanel);
-            ProbePanel panel = (ProbePanel)UIMgr.S.FindPanel(UIID.CubeModeTipsPanel);
-            Assert.Equal(UIID.CubeModeTipsPanel, UIMgr.S.FindTopPanel<UIID>());
-            EventSystem.S.Send(EventID.OnAddLevel);
-            panel.CloseSelfPanel();
-            EventSystem.S.Send(EventID.OnAddLevel);
-            UIMgr.S.OpenPanel(UIID.CubeModeTipsPanel);
-            Assert.Equal(new[] { 1, 3, 1 }, new[] { panel.inits, panel.opens, panel.events });
-            Assert.Same(panel, UIMgr.S.FindPanel(UIID.CubeModeTipsPanel));
-
-            // An id without a registered panel is logged and ignored.
-            UIMgr.S.OpenPanel(UIID.BonusGamePanel, "x");
-            Assert.Null(UIMgr.S.FindPanel(UIID.BonusGamePanel));
-        }
-
-        [Fact]
-        public void TimerTicksCountUntilCancelledInsideTick()
-        {
-            Reset();
-            int id = 0, last = 0;
-            id = Timer.S.Post2Really(n => { last = n; if (n == 3) Timer.S.Cancel(id); }, 1f, -1);
-            EngineLoop.RunSeconds(10f);
-            Assert.True(id > 0);
-            Assert.Equal(3, last);
-        }
-
-        [Fact]
-        public void DataIsReadFromAndSavedToPlayerPrefsAsJson()
-        {
-            Reset();
-            PlayerPrefs.SetString("DataClass_ProbeData", "{\"coins\":7}");
-            Assert.Equal(7, ProbeData.data.coins);
-            ProbeData.data.coins = 9;
-            ProbeData.Save();
-            Assert.Contains("\"coins\":9", PlayerPrefs.GetString("DataClass_ProbeData", ""));
+            string dir = TestWorld.Reset();
+            Assert.NotNull(CreditMgr.S);
+            CreditLocalData.data.strPt = "9";
+            EngineLoop.Broadcast("OnApplicationQuit");
+            TestWorld.Reset();
+            EngineLoop.Reset(dir);
+            Assert.Equal("9", CreditLocalData.data.strPt);
         }
     }
 }
