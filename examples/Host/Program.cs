@@ -86,10 +86,7 @@ namespace Host
                     Find(w[1]).GetComponent<Toggle>().isOn = w[2] == "on";
                     break;
                 case "type":
-                    InputField field = Find(w[1]).GetComponent<InputField>();
-                    field.text = string.Join(" ", w.Skip(2));
-                    field.onValueChanged.Invoke(field.text);
-                    field.onEndEdit.Invoke(field.text);
+                    Find(w[1]).GetComponent<InputField>().text = string.Join(" ", w.Skip(2));
                     break;
                 case "press":
                 case "drag":

@@ -45,11 +45,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override bool Equals(object o)
         {
             return o is Object u ? this == u : o == null && IsNull(this);
@@ -118,10 +113,6 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_InScene;
         bool m_Active = true;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, true)
         {
@@ -215,11 +206,6 @@ namespace UnityEngine
         {
             return transform.GetComponentsInChildren<T>(includeInactive);
         }
-
-        public static GameObject Find(string path)
-        {
-            return EngineLoop.Find(path);
-        }
     }
 
     public class Component : Object
@@ -244,11 +230,6 @@ namespace UnityEngine
             return m_GameObject.GetComponent(type);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -259,19 +240,6 @@ namespace UnityEngine
             var list = new List<T>();
             Collect(transform, list, includeInactive);
             return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default(T);
         }
 
         static void Collect<T>(Transform t, List<T> list, bool includeInactive)
@@ -309,18 +277,7 @@ namespace UnityEngine
         public bool enabled
         {
             get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled == value)
-                {
-                    return;
-                }
-                m_Enabled = value;
-                if (this is MonoBehaviour mb && mb.m_Awoken && gameObject.activeInHierarchy)
-                {
-                    EngineLoop.Send(mb, value ? "OnEnable" : "OnDisable");
-                }
-            }
+            set { m_Enabled = value; }
         }
 
         public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
@@ -354,11 +311,6 @@ namespace UnityEngine
         {
             m_Coroutines.Clear();
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class Transform : Component, IEnumerable
@@ -369,7 +321,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Quaternion rotation { get; set; } = Quaternion.identity;
 
         public Vector3 position
         {
@@ -390,26 +341,12 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
         public void SetAsLastSibling()
         {
             if (m_Parent != null)
             {
                 m_Parent.m_Children.Remove(this);
                 m_Parent.m_Children.Add(this);
-            }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            if (m_Parent != null)
-            {
-                m_Parent.m_Children.Remove(this);
-                m_Parent.m_Children.Insert(0, this);
             }
         }
 
@@ -495,11 +432,6 @@ namespace UnityEngine
             return p - position;
         }
 
-        public Vector3 TransformPoint(Vector3 p)
-        {
-            return p + position;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return m_Children.ToList().GetEnumerator();
@@ -508,8 +440,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta { get; set; }
-
         public Vector2 anchoredPosition
         {
             get { return localPosition; }
@@ -547,10 +477,9 @@ namespace UnityEngine
             go.SetActive(src.activeSelf);
             go.m_InScene = inScene;
             map[src] = go;
-            if (src.transform is RectTransform rt)
+            if (src.transform is RectTransform)
             {
                 go.AddComponent<RectTransform>();
-                ((RectTransform)go.transform).sizeDelta = rt.sizeDelta;
             }
             map[src.transform] = go.transform;
             go.transform.localPosition = src.transform.localPosition;

@@ -9,7 +9,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data { get; internal set; }
-        public string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -72,7 +71,7 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string m_ClassName;
 
@@ -103,18 +102,9 @@ namespace UnityEngine
             Default<object>(m_ClassName, methodName);
         }
 
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            return Default<T>(m_ClassName, methodName);
-        }
-
         public T GetStatic<T>(string fieldName)
         {
             return Default<T>(m_ClassName, fieldName);
-        }
-
-        public void Dispose()
-        {
         }
     }
 
@@ -127,11 +117,8 @@ namespace UnityEngine
 
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-
         public AndroidJavaProxy(string javaInterface)
         {
-            this.javaInterface = javaInterface;
         }
     }
 }

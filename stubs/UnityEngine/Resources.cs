@@ -13,7 +13,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public byte[] bytes { get; internal set; }
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
     }
 
     public class Sprite : Object
@@ -305,11 +304,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static bool HasKey(string key)
-        {
-            return s_Values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             s_Values.Remove(key);
@@ -321,11 +315,6 @@ namespace UnityEngine
             return s_Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            return s_Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return s_Values.TryGetValue(key, out string v) ? v : defaultValue;
@@ -334,11 +323,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Set(key, value.ToString());
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public static void SetString(string key, string value)
@@ -365,7 +349,6 @@ namespace UnityEngine
         public static string identifier => Setting("GAME_APP_ID", "com.sydatia.cube");
         public static string version => Setting("GAME_APP_VERSION", "1.0.0");
         public static string productName => Setting("GAME_PRODUCT_NAME", "Cube");
-        public static bool isEditor => false;
 
         public static void OpenURL(string url)
         {
@@ -393,8 +376,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Escape, Space, Return, Backspace
+        A, Q, Escape
     }
 
     public static class Input

@@ -29,11 +29,6 @@ namespace UnityEngine.Events
             m_Listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction a in m_Listeners.ToArray())
@@ -48,11 +43,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             m_Listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Listeners.Remove(call);
         }
 
         public void Invoke(T0 arg)
@@ -84,11 +74,6 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler
     {
         void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 
     public class UIBehaviour : MonoBehaviour
@@ -141,7 +126,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
@@ -213,7 +197,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 // A group keeps one toggle on.
-                if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.m_Toggles.Any(t => t != this && t.m_IsOn))
+                if (!value && m_Group != null && !m_Group.m_Toggles.Any(t => t != this && t.m_IsOn))
                 {
                     return;
                 }
@@ -241,24 +225,17 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         internal readonly List<Toggle> m_Toggles = new List<Toggle>();
 
         public IEnumerable<Toggle> ActiveToggles()
         {
-            return m_Toggles.Where(t => t && t.isOn);
+            return m_Toggles.Where(t => t != null && t.isOn);
         }
     }
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         public string text = "";
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public OnChangeEvent onEndEdit = new OnChangeEvent();
     }
 
     public class ScrollRect : UIBehaviour
@@ -272,7 +249,7 @@ namespace UnityEngine.UI
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             GameObject target = EngineLoop.pointerTarget;
-            for (Transform t = target ? target.transform : null; t != null; t = t.parent)
+            for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
             {
                 if (t == transform)
                 {
