@@ -16,10 +16,9 @@ namespace Game.Tests
         static readonly Lazy<GameServer> s_Server = new Lazy<GameServer>(() => GameServer.Start(FreePort()));
 
         // The servers' stand-in, shared by the tests, with every request of the game pointed at it.
-        public static GameServer Server()
+        public static void Server()
         {
             EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
-            return s_Server.Value;
         }
 
         public static int FreePort()
@@ -31,7 +30,7 @@ namespace Game.Tests
             return port;
         }
 
-        public static string Reset()
+        public static void Reset()
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             EngineLoop.Reset(dir);
@@ -52,7 +51,6 @@ namespace Game.Tests
                     }
                 }
             }
-            return dir;
         }
     }
 }
