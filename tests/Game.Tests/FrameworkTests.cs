@@ -46,7 +46,8 @@ namespace Game.Tests
         [Fact]
         public void CreditDataIsSavedOnQuitAndReadAtTheNextStart()
         {
-            string dir = TestWorld.Reset();
+            TestWorld.Reset();
+            string dir = Application.persistentDataPath;
             Assert.NotNull(CreditMgr.S);
             CreditLocalData.data.strPt = "9";
             EngineLoop.Broadcast("OnApplicationQuit");
