@@ -2,6 +2,7 @@
 // the main camera, the start object), runs frames and turns typed lines into input. Nothing more.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using HedgehogTeam.EasyTouch;
 using Ixberex;
@@ -92,7 +93,7 @@ namespace Host
                 case "drag":
                 case "release":
                     GameObject target = Find(w[1]);
-                    var pos = new Vector2(float.Parse(w[2]), float.Parse(w[3]));
+                    var pos = new Vector2(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture));
                     EngineLoop.mousePosition = pos;
                     var data = new PointerEventData(null) { position = pos, pressPosition = pos };
                     foreach (IEventSystemHandler h in target.GetComponents<IEventSystemHandler>())
@@ -122,7 +123,7 @@ namespace Host
                     EngineLoop.PressKey(KeyCode.Escape);
                     break;
                 case "wait":
-                    Pump(float.Parse(w[1]));
+                    Pump(float.Parse(w[1], CultureInfo.InvariantCulture));
                     break;
                 case "screen":
                     PrintScreen(output);
