@@ -226,12 +226,15 @@ namespace UnityEngine
                 {
                     toggle.group = go.transform.parent.GetComponent<UI.ToggleGroup>();
                 }
-                if (Cloner.IsEngineType(c.GetType()))
-                {
-                    continue;
-                }
+                // The engine's own components get only their references to other components
+                // (a scroll view's content, a canvas camera).
+                bool engine = Cloner.IsEngineType(c.GetType());
                 foreach (FieldInfo f in Cloner.Fields(c.GetType()).Where(Cloner.IsSerialized))
                 {
+                    if (engine && !typeof(Component).IsAssignableFrom(f.FieldType))
+                    {
+                        continue;
+                    }
                     if (f.GetValue(c) is object existing && !(existing is Object u && u == null))
                     {
                         continue;

@@ -246,6 +246,7 @@ namespace Game.Tests
             CreditAchieveItemBase[] Rows() => EngineLoop.Roots.SelectMany(r => r.GetComponentsInChildren<CreditAchieveItemBase>()).ToArray();
             AbstractPanel list = Open(UIID.CreditAchievementPanel);
             Assert.Equal(CreditLocalData.data.achievementData.GetAchieveMap().Count, Rows().Length);
+            Assert.Equal(Rows().Length, list.GetComponentsInChildren<CreditAchieveItemBase>().Length);
             list.CloseSelfPanel();
             EngineLoop.RunFrame();
             Assert.Empty(Rows());
