@@ -161,13 +161,7 @@ namespace Ixberex
     /// </summary>
     public static class UIDataTable
     {
-        internal class PanelData
-        {
-            public int id;
-            public string viewPath;
-        }
-
-        private static Dictionary<int, PanelData> m_PanelDatas = new Dictionary<int, PanelData>();
+        private static Dictionary<int, string> m_ViewPaths = new Dictionary<int, string>();
 
         /// <summary>
         /// Nothing in this version reads the AB mode of a registration.
@@ -178,17 +172,14 @@ namespace Ixberex
 
         public static void AddPanelData<T>(T id, object data, string viewPath) where T : IConvertible
         {
-            PanelData panelData = new PanelData();
-            panelData.id = id.ToInt32(null);
-            panelData.viewPath = viewPath;
-            m_PanelDatas[panelData.id] = panelData;
+            m_ViewPaths[id.ToInt32(null)] = viewPath;
         }
 
-        internal static PanelData Get(int id)
+        internal static string GetViewPath(int id)
         {
-            PanelData data;
-            m_PanelDatas.TryGetValue(id, out data);
-            return data;
+            string viewPath;
+            m_ViewPaths.TryGetValue(id, out viewPath);
+            return viewPath;
         }
     }
 
@@ -314,8 +305,8 @@ namespace Ixberex
             {
                 return panel;
             }
-            UIDataTable.PanelData data = UIDataTable.Get(id);
-            GameObject view = data == null ? null : Resources.Load<GameObject>(data.viewPath);
+            string viewPath = UIDataTable.GetViewPath(id);
+            GameObject view = viewPath == null ? null : Resources.Load<GameObject>(viewPath);
             if (view == null || view.GetComponent<AbstractPanel>() == null)
             {
                 return null;
