@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Ixberex;
 using RichOX.Api;
 using StandInServer;
@@ -14,20 +12,6 @@ namespace Game.Tests
 {
     public class AdsTests
     {
-        // A server of its own, from the server data with `edit` applied.
-        static GameServer StartServer(Func<string, string> edit)
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            string path = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(path, edit(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData.json"))));
-            GameServer server = GameServer.Start(port, path);
-            EngineLoop.ServerUrl = "http://127.0.0.1:" + port;
-            return server;
-        }
-
         static AdsMgr InitAds(string appId = "app")
         {
             AdsMgr.S.Init(new SDKConfig(), new DspAdsConfig { appid = appId });
@@ -257,7 +241,7 @@ namespace Game.Tests
             InitAds().GetHandler("splash").onAdEvent += (h, e) => splashes += e == AdEvent.Opened ? 1 : 0;
             foreach (string key in new[] { "splash_wc_key", "no_splash_key" })
             {
-                GameServer server = StartServer(data => data.Replace("\"splash_wc_key\"", "\"" + key + "\""));
+                GameServer server = TestWorld.Server(data => data.Replace("\"splash_wc_key\"", "\"" + key + "\""));
                 try
                 {
                     int before = splashes;
@@ -275,7 +259,7 @@ namespace Game.Tests
         public void XiaomanIconIsFetchedOnceWrittenAndAnnounced()
         {
             TestWorld.Reset();
-            GameServer server = StartServer(data => data);
+            GameServer server = TestWorld.Server(data => data);
             try
             {
                 int icons = 0;

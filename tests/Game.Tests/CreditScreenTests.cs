@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using CreditHttpPortData;
 using HedgehogTeam.EasyTouch;
@@ -40,18 +38,11 @@ namespace Game.Tests
             Console.SetOut(m_OldOut);
         }
 
-        static bool Sent<T>(T id, Func<object[], bool> match = null) where T : IConvertible
-        {
-            bool sent = false;
-            EventSystem.S.Register(id, (key, args) => sent |= match == null || match(args));
-            return EngineLoop.RunUntil(() => sent, 10f);
-        }
-
         // A new user registered, with the remote config and the withdraw options fetched.
         static void Launch()
         {
             CreditMgr.S.Init();
-            Assert.True(Sent(CreditEventID.OnCreditWithdrawInfoFetched));
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditWithdrawInfoFetched));
             Assert.True(EngineLoop.RunUntil(() => CreditRemoteConfMgr.S.missionIdHandler.remoteData.missionList.Count > 0, 10f));
         }
 
@@ -108,7 +99,7 @@ namespace Game.Tests
 
             string staged = CreditUtils.GetStagedMissionId("big_level_redpack_daily");
             EventSystem.S.Send(CreditEventID.OnCreditTaskRewardGet, "big_level_redpack_daily");
-            Assert.True(Sent(CreditEventID.OnCreditMissionVerified, a => ((Mission_Submit.SubData)a[0]).record.mission_id == staged));
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditMissionVerified, a => ((Mission_Submit.SubData)a[0]).record.mission_id == staged));
 
             CreditMgr.S.RegisterNotificate(9, 20);
             CreditMgr.S.RegisterNotificate(12);
@@ -165,7 +156,7 @@ namespace Game.Tests
             EventSystem.S.Register(EngineEventID.OnRealNameRewardGet, (k, a) => rewarded = true);
             Click(commit, "m_GetRewardBtn");
             Assert.True(rewarded);
-            Assert.True(Sent(CreditEventID.OnCreditWithdrawProgressed, a => (string)a[0] == "real_name_mission"));
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditWithdrawProgressed, a => (string)a[0] == "real_name_mission"));
             Click(Open(EngineUI.RealNameRewardCommitPanel), "m_GetRewardBtn");
             Assert.True(Toasted("您已经领取过实名认证奖励"));
         }
@@ -201,10 +192,10 @@ namespace Game.Tests
             Assert.True(Toasted("还不够提现金额哦"));
 
             CreditServerMgr.S.MissionSubmit("big_first_bonus", 30);
-            Assert.True(Sent(CreditEventID.OnCreditMissionVerified));
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditMissionVerified));
             CreditWithdrawItem small = select(i => i.cash <= 1 && i.needPt <= CreditLocalData.data.GetCoins() && WithdrawConditionHandler.WithdrawConditionHandlerSelector(i.missionId) == null);
             Click(panel, "m_BtnWithdraw");
-            Assert.True(Sent(CreditEventID.OnCreditWithdrawProgressed, a => (string)a[0] == small.missionId));
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditWithdrawProgressed, a => (string)a[0] == small.missionId));
 
             CreditLocalData.data.SetPtCount(100000);
             select(i => i.missionId == TDConditionTable.GetWatchAdCondition().GetMissionId(0));

@@ -10,15 +10,10 @@ namespace Game.Tests
 {
     public class FrameworkTests
     {
-        static void Reset()
-        {
-            TestWorld.Reset();
-        }
-
         [Fact]
         public void LanguageTableLoadsAndFindsRowsById()
         {
-            Reset();
+            TestWorld.Reset();
             // Columns are matched by name: order and unknown columns do not matter.
             TDCreditLanguageZhTable.Parse(Encoding.UTF8.GetBytes("Value\tNote\tId\r\nv1\tx\tk1\r\nv2\t\tk2\r\n"));
             Assert.Equal(2, TDCreditLanguageZhTable.count);
@@ -33,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void KeyQSendsLevelFinishAdShow()
         {
-            Reset();
+            TestWorld.Reset();
             int got = 0;
             TSingleton<EventSystem>.S.Register(EventID.OnLevelFinishAdShow, (key, args) => got = key);
             new GameObject("ActiveTest").AddComponent<ActiveTest>();

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Ixberex;
 using SydaTia.Game;
 using StandInServer;
@@ -27,13 +25,6 @@ namespace Game.Tests
             Console.SetOut(m_OldOut);
         }
 
-        static bool WaitFor<T>(T id) where T : IConvertible
-        {
-            bool sent = false;
-            TSingleton<EventSystem>.S.Register(id, (key, args) => sent = true);
-            return EngineLoop.RunUntil(() => sent, 10f);
-        }
-
         [Fact]
         public void RemoteConfigFillsFloatBxAndRankingKeepsItsLastReply()
         {
@@ -56,14 +47,11 @@ namespace Game.Tests
         [Fact]
         public void VivoSwitchFollowsTheRemoteValueButStaysOffOnceOff()
         {
-            string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(path, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData.json"))
+            GameServer off = TestWorld.Server(data => data
                 .Replace("\"vivo_rewardtointer_switch\": \"true\"", "\"vivo_rewardtointer_switch\": \"false\""));
-            GameServer off = GameServer.Start(TestWorld.FreePort(), path);
             try
             {
                 // Off from the remote turns it off; on from the remote does not turn it back on.
-                EngineLoop.ServerUrl = "http://127.0.0.1:" + off.port;
                 CreditRemoteConfMgr mgr = TSingleton<CreditRemoteConfMgr>.S;
                 mgr.Init();
                 Assert.True(mgr.vivoRewardToInterHandler.tointer);
@@ -86,7 +74,7 @@ namespace Game.Tests
             TSingleton<CreditServerMgr>.S.Init();
             TSingleton<CreditTaskMgr>.S.Init();
             TSingleton<CreditServerMgr>.S.InitUserInfo(wechatCode);
-            Assert.True(WaitFor(CreditEventID.OnCreditUserInfoFetched));
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditUserInfoFetched));
         }
 
         bool WaitForLog(string text, int count = 1)

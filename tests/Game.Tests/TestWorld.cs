@@ -21,6 +21,24 @@ namespace Game.Tests
             EngineLoop.ServerUrl = "http://127.0.0.1:" + s_Server.Value.port;
         }
 
+        // A server of its own, from the server data with `edit` applied, with every request pointed at it.
+        public static GameServer Server(Func<string, string> edit)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, edit(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData.json"))));
+            GameServer server = GameServer.Start(FreePort(), path);
+            EngineLoop.ServerUrl = "http://127.0.0.1:" + server.port;
+            return server;
+        }
+
+        // Runs frames until the event is sent (with args that match, when given).
+        public static bool Sent<T>(T id, Func<object[], bool> match = null) where T : IConvertible
+        {
+            bool sent = false;
+            EventSystem.S.Register(id, (key, args) => sent |= match == null || match(args));
+            return EngineLoop.RunUntil(() => sent, 10f);
+        }
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
