@@ -1,5 +1,6 @@
 // The example host: plays the Unity engine's part for the game. It builds the scene (UI root with its camera,
-// the main camera, the start object), runs frames and turns typed lines into input. Nothing more.
+// the main camera, the start object), runs frames and turns typed lines into input; it opens the
+// screens whose callers are not among the game's files and adds scripts to the scene. Nothing more.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,9 +66,21 @@ namespace Host
             new GameObject("GameStart").AddComponent<GameStart>();
         }
 
+        // A path segment is a child's name, with [i] for the i-th of the siblings that share it.
+        static string Segment(Transform child)
+        {
+            List<Transform> same = child.parent.Cast<Transform>().Where(c => c.name == child.name).ToList();
+            return same.Count > 1 ? child.name + "[" + same.IndexOf(child) + "]" : child.name;
+        }
+
         static GameObject Find(string path)
         {
-            Transform t = s_UIRoot.transform.Find(path);
+            Transform t = s_UIRoot.transform;
+            foreach (string segment in path.Split('/'))
+            {
+                string[] parts = segment.TrimEnd(']').Split('[');
+                t = t?.Cast<Transform>().Where(c => c.name == parts[0]).ElementAtOrDefault(parts.Length > 1 ? int.Parse(parts[1]) : 0);
+            }
             GameObject go = t != null ? t.gameObject : EngineLoop.Find(path);
             return go ?? throw new ArgumentException("nothing at " + path);
         }
@@ -122,6 +135,19 @@ namespace Host
                 case "back":
                     EngineLoop.PressKey(KeyCode.Escape);
                     break;
+                case "open":
+                    // The part of the game's screens that are not among these files: opens a registered panel.
+                    Type idType = new[] { typeof(UIID), typeof(CreditUI), typeof(EngineUI) }.FirstOrDefault(t => Enum.IsDefined(t, w[1]))
+                        ?? throw new ArgumentException("no panel id " + w[1]);
+                    object[] args = w.Skip(2).Select(a => int.TryParse(a, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : a == "null" ? null : (object)a).ToArray();
+                    TMonoSingleton<UIMgr>.S.OpenPanel((Enum)Enum.Parse(idType, w[1]), args);
+                    break;
+                case "add":
+                    // A scene object holding the script, as a scene made in the editor would have.
+                    Type script = typeof(GameStart).Assembly.GetTypes().FirstOrDefault(t => t.Name == w[1] && typeof(MonoBehaviour).IsAssignableFrom(t))
+                        ?? throw new ArgumentException("no script " + w[1]);
+                    new GameObject(w[1]).AddComponent(script);
+                    break;
                 case "wait":
                     Pump(float.Parse(w[1], CultureInfo.InvariantCulture));
                     break;
@@ -149,8 +175,8 @@ namespace Host
                 {
                     continue;
                 }
-                output.WriteLine("[" + panel.name + "]");
-                Describe(panel, panel.name, output);
+                output.WriteLine("[" + Segment(panel) + "]");
+                Describe(panel, Segment(panel), output);
             }
             foreach (Transform toast in s_UIRoot.transform)
             {
@@ -169,7 +195,7 @@ namespace Host
                 {
                     continue;
                 }
-                string p = path + "/" + child.name;
+                string p = path + "/" + Segment(child);
                 var parts = new List<string>();
                 Text text = child.GetComponent<Text>();
                 if (text != null && !string.IsNullOrEmpty(text.text))

@@ -48,6 +48,7 @@ namespace Ixberex
             foreach (CreditAchieveRecorder item in DataClassHandler<CreditLocalData>.data.achievementData.GetAchieveMap().Values)
             {
                 GameObject obj = GameObject.Instantiate(m_ItemBase.gameObject);
+                obj.SetActive(true);
                 obj.transform.parent = m_Scroll.content;
                 obj.transform.ResetTrans();
                 m_ObjItems.Add(obj);

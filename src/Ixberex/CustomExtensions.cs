@@ -40,11 +40,11 @@ namespace Ixberex
         }
 
         /// <summary>
-        /// The build channel; a desktop build has no store channel of its own.
+        /// The build channel, as the ad SDK reports it.
         /// </summary>
         public static string GetSDKChannel()
         {
-            return "official";
+            return VelneDor.Api.DorneZoConfigUtil.GetChannel();
         }
     }
 

@@ -201,7 +201,7 @@ namespace StandInServer
         private User NewUser(string device, string name)
         {
             int n = ++m_Serial;
-            var u = new User { id = "u" + (10000 + n), deviceId = device, inviteCode = "C" + (100000 + n * 7919 % 900000) };
+            var u = new User { id = "u" + (10000 + n), deviceId = device, inviteCode = "C" + (100000 + n * 7919 % 900000), coin = I(m_Conf, "new_user_coin") };
             u.nickname = name + u.id.Substring(1);
             m_Users[u.id] = u;
             return u;

@@ -137,9 +137,18 @@ namespace Game.Tests
         {
             Launch();
             AbstractPanel get = Open(UIID.RealNameGetRewardPanel);
-            Assert.True(Get<Button>(get, "m_ConfirmBtn").gameObject.activeSelf);
-            RealNameMgr.S.SetRealNameState(RealNameHelper.RealNameAgeType.Adult);
+            Click(get, "m_ConfirmBtn");
+            AbstractPanel form = UIMgr.S.FindPanel(EngineUI.RealNameCommitPanel);
+            Get<InputField>(form, "m_NameInput").text = "张三";
+            Get<InputField>(form, "m_IdInput").text = "110101199002301234";
+            Click(form, "m_ConfirmBtn");
+            Assert.True(Toasted("身份证号格式不正确"));
+            Assert.Equal(RealNameHelper.RealNameAgeType.None, RealNameMgr.S.GetRealNameState);
+            Get<InputField>(form, "m_IdInput").text = "110101199001011234";
+            Click(form, "m_ConfirmBtn");
+            Assert.Null(UIMgr.S.FindPanel(EngineUI.RealNameCommitPanel));
             get = Open(UIID.RealNameGetRewardPanel);
+            Assert.True(Get<Button>(get, "m_GetRewardBtn").gameObject.activeSelf);
             Click(get, "m_GetRewardBtn");
             AbstractPanel commit = UIMgr.S.FindPanel(EngineUI.RealNameRewardCommitPanel);
 
@@ -206,6 +215,7 @@ namespace Game.Tests
         [Fact]
         public void WithdrawPanelShowsConditionsBindsWechatWithdrawsSmallIngotsAndHidesTheTip()
         {
+            GameServer server = TestWorld.Server(d => d.Replace("\"inviteCountNeed\": 3", "\"inviteCountNeed\": 0"));
             Launch();
             // Nothing here fetches RichOX withdraw tasks, so one task and the 元宝 are put in place.
             ((List<RichOXMgr.WithdrawTask>)Field(RichOXMgr.S, "m_WithdrawTasks")).Add(new RichOXMgr.WithdrawTask { id = "ingot_1", need = 10000, money = 1 });
@@ -229,6 +239,20 @@ namespace Game.Tests
             EngineLoop.pointerTarget = null;
             InputMgr.S.Touch(new Gesture());
             Assert.Equal(0f, Get<CanvasGroup>(panel, "m_ItemTipGroup").alpha);
+
+            // A red-packet option goes through the confirm step, and the server takes its coins.
+            CreditServerMgr.S.MissionSubmit("big_first_bonus", 30);
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditMissionVerified));
+            Open(CreditUI.CreditWithdrawPanel);
+            Get<Transform>(panel, "m_FissionItemRoot").GetChild(1).GetComponent<Toggle>().isOn = true;
+            fission.GetComponent<Toggle>().isOn = true;
+            Click(panel, "m_WithdrawBtn");
+            AbstractPanel commit = UIMgr.S.FindPanel(CreditUI.CreditWithdrawCommitPanel);
+            Assert.Equal(fission.data.withdrawMoney + "元", Text(commit, "m_MoneyText"));
+            Click(commit, "m_ConfirmBtn");
+            Assert.True(TestWorld.Sent(CreditEventID.OnCreditWithdrawProgressed, a => (string)a[0] == fission.data.withdrawId));
+            Assert.Equal("0", CreditLocalData.data.strPt);
+            server.Stop();
         }
 
         [Fact]
@@ -241,6 +265,9 @@ namespace Game.Tests
             list.CloseSelfPanel();
             EngineLoop.RunFrame();
             Assert.Empty(Rows());
+            // A second opening shows the rows again.
+            list = Open(UIID.CreditAchievementPanel);
+            Assert.Equal(CreditLocalData.data.achievementData.GetAchieveMap().Count, list.GetComponentsInChildren<CreditAchieveItemBase>().Length);
 
             bool closed = false;
             AbstractPanel mix = Open(UIID.CreditMixAdDisplayPanel, "MainMixView", (Action)(() => closed = true));

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Ixberex;
 using SydaTia.Game;
@@ -92,6 +93,14 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1);
             Assert.False(popup.gameObject.activeSelf);
             Assert.Equal(Get<Text>(hud, "m_ScoreText").transform.position, popup.transform.position);
+
+            // The level finishes when its board holds no cube; the HUD then shows the next one.
+            CubeGameProgressMgr.S.OnUsingHammer(0, 5);
+            CubeGameProgressMgr.S.OnUsingHammer(1, 3);
+            Assert.Null(Panel(UIID.CubeModeGameFinishPanel));
+            CubeGameProgressMgr.S.OnUsingHammer(1, 7);
+            Click(UIID.CubeModeGameFinishPanel, "m_ContinueBtn");
+            Assert.Equal("lv:2", Get<Text>(hud, "m_LevelText").text);
         }
 
         [Fact]
@@ -221,9 +230,12 @@ namespace Game.Tests
             EventSystem.S.Send(EventID.OnAutoRemoteFetched);
             Assert.False(AutoClearMgr.S.autoOpen);
             Assert.Equal(-1, PlayerPrefs.GetInt("auto_clear_save", -1));
-            handler.remoteData.channel.Add(CustomExtensions.GetSDKChannel());
+            // The channel is the one the SDK reports.
+            Environment.SetEnvironmentVariable("GAME_CHANNEL", "huawei");
+            handler.remoteData.channel.Add("huawei");
             handler.remoteData.openRate = 0;
             EventSystem.S.Send(EventID.OnAutoRemoteFetched);
+            Environment.SetEnvironmentVariable("GAME_CHANNEL", null);
             Assert.Equal(0, PlayerPrefs.GetInt("auto_clear_save", -1));
 
             // A saved group is kept on the next start.

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Ixberex;
 using SydaTia.Game;
 using StandInServer;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -71,10 +73,20 @@ namespace Game.Tests
         static void NewUser(string wechatCode = null)
         {
             TDTableLoader.Load(CreditMgr.S.CombineMetaData(new TDTableMetaData[0]));
+            CreditMgr.S.RegisterPanels();
             TSingleton<CreditServerMgr>.S.Init();
             TSingleton<CreditTaskMgr>.S.Init();
             TSingleton<CreditServerMgr>.S.InitUserInfo(wechatCode);
             Assert.True(TestWorld.Sent(CreditEventID.OnCreditUserInfoFetched));
+        }
+
+        // Waits for the message pop-up, closes it and gives its text.
+        static string Popup()
+        {
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.S.FindPanel(CreditUI.CreditCommonPopPanel) != null, 10f));
+            AbstractPanel pop = UIMgr.S.FindPanel(CreditUI.CreditCommonPopPanel);
+            pop.transform.Find("m_CloseBtn").GetComponent<Button>().onClick.Invoke();
+            return pop.transform.Find("m_MessageText").GetComponent<Text>().text;
         }
 
         bool WaitForLog(string text, int count = 1)
@@ -143,35 +155,32 @@ namespace Game.Tests
         {
             NewUser();
             CreditServerMgr mgr = TSingleton<CreditServerMgr>.S;
-            const string popup = "no panel for CreditCommonPopPanel";
 
             mgr.MissionSubmit("daily_daka");
             mgr.MissionSubmit("daily_daka");
             Assert.True(WaitForLog("FloatMessage: 当日红包超出次数限制"));
+            Assert.Equal("当前奖励超出每日领取次数上限", Popup());
 
             // -306..-301 open the message pop-up (-303: no WeChat bound).
-            int pops = Count(popup);
             mgr.WithdrawRequest_WXPay("withdraw_1", "", "");
-            Assert.True(WaitForLog("请先绑定微信"));
-            Assert.Equal(pops + 1, Count(popup));
+            Assert.Equal("请先绑定微信", Popup());
 
             // Other codes are only logged.
             mgr.MissionSubmitMultple("daily_daka", "no-such-record");
             Assert.True(WaitForLog("-205 - "));
-            Assert.Equal(pops + 1, Count(popup));
+            Assert.Null(UIMgr.S.FindPanel(CreditUI.CreditCommonPopPanel));
             Assert.Equal(1, Count("FloatMessage:"));
 
             Environment.SetEnvironmentVariable("GAME_APP_VERSION", "0.9");
             mgr.GetUserInfo();
-            Assert.True(WaitForLog("当前版本过旧"));
+            Assert.StartsWith("当前版本过旧", Popup());
             Environment.SetEnvironmentVariable("GAME_APP_VERSION", null);
-            Assert.Equal(pops + 2, Count(popup));
 
             bool cancelled = false;
             mgr.RequestUserCancel(() => cancelled = true);
             Assert.True(EngineLoop.RunUntil(() => cancelled, 10f));
             mgr.GetUserInfo();
-            Assert.True(WaitForLog("ID:" + CreditLocalData.data.userId));
+            Assert.EndsWith("\nID:" + CreditLocalData.data.userId, Popup());
 
             // No server at all, then the server-fault and other statuses.
             EngineLoop.ServerUrl = "http://127.0.0.1:" + TestWorld.FreePort();
@@ -192,20 +201,25 @@ namespace Game.Tests
             TSingleton<EventSystem>.S.Register(CreditEventID.OnCreditDoSign, (key, args) => signed = true);
 
             mgr.MissionSubmit("big_level_redpack", 100000);
-            Assert.True(WaitForLog("超出限额"));
+            Assert.Equal("超出限额", Popup());
 
             mgr.MissionSubmit("sign_1");
             mgr.MissionSubmit("sign_1");
-            Assert.True(WaitForLog("今天已经签过到啦"));
+            Assert.Equal("今天已经签过到啦,请勿重复签到", Popup());
             Assert.True(signed);
 
-            // Daily limits: listed ids and id patterns toast; "act_chancedaily" and unknown ids do not.
-            const string daily = "当前奖励超出每日领取次数上限";
+            // Daily limits: listed ids and id patterns pop up; "act_chancedaily" and unknown ids do not.
+            var popped = new List<string>();
             foreach (string id in new[] { "daily_daka", "golden_egg", "daily_egg", "luck_card", "act_chancedaily", "act_chancevideo" })
             {
                 TSingleton<CreditTaskMgr>.S.HandleMissionFailed((int)CreditResponseDataCode.CODE_MISSION_DAILY_COUNT, id);
+                if (UIMgr.S.FindPanel(CreditUI.CreditCommonPopPanel) != null)
+                {
+                    Assert.Equal("当前奖励超出每日领取次数上限", Popup());
+                    popped.Add(id);
+                }
             }
-            Assert.Equal(4, Count(daily));
+            Assert.Equal(4, popped.Count);
             Assert.Equal(10, CreditJackpotData.data.m_ADTask.current);
         }
     }

@@ -53,11 +53,6 @@ namespace SydaTia.Game
         /// </summary>
         public bool ShowedToolsPanel { get; set; }
 
-        private int targetScore
-        {
-            get { return 100 + 100 * CubeModeData.data.level; }
-        }
-
         /// <summary>
         /// Resumes the kept play if there is one, else starts the current level afresh.
         /// </summary>
@@ -122,7 +117,7 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// Level done: finish panel. No item fits: the play goes on while changes are left, offers
+        /// Board cleared: finish panel. No item fits: the play goes on while changes are left, offers
         /// the change tool once, then the revive panel.
         /// </summary>
         public void RefreshGameState()
@@ -131,7 +126,7 @@ namespace SydaTia.Game
             {
                 return;
             }
-            if (m_Score >= targetScore)
+            if (System.Array.TrueForAll(m_Cells, cell => cell == 0))
             {
                 m_Playing = false;
                 UIMgr.S.OpenPanel(UIID.CubeModeGameFinishPanel);

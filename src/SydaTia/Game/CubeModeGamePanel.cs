@@ -101,6 +101,7 @@ namespace SydaTia.Game
             RegisterEvent<EventID>(EventID.OnShowToolTips, HandleEvent);
             RegisterEvent<EventID>(EventID.OnHammerToolCountChange, HandleEvent);
             RegisterEvent<EventID>(EventID.OnChangeToolCountChange, HandleEvent);
+            RegisterEvent<EventID>(EventID.OnAddLevel, HandleEvent);
             RegisterEvent<CreditEventID>(CreditEventID.OnCreditPtUpdate, HandleEvent);
             this.m_HistoryScoreText.text = "历史最高：" + GameDataMgr.S.GetCubeModeData().historyScore;
         }

@@ -52,12 +52,18 @@ namespace SydaTia.Game
             UIDataTable.AddPanelData(UIID.CubeModeGameFinishPanel, null, "Game/CubeModeGameFinishPanel");
             UIDataTable.AddPanelData(UIID.CubeModeBombPanel, null, "Game/CubeModeBombPanel");
             UIDataTable.AddPanelData(UIID.CubeModeToolPanel, null, "Game/CubeModeToolPanel");
+            // The change tool's refill offer (arg 1) is the tool panel.
+            UIDataTable.AddPanelData(UIID.CubeModeTipsPanel, null, "Game/CubeModeToolPanel");
             UIDataTable.AddPanelData(UIID.ClassicModeGamePanel, null, "Game/ClassicModeGamePanel");
             UIDataTable.AddPanelData(UIID.RealNameGetRewardPanel, null, "RealName/RealNameGetRewardPanel");
             UIDataTable.AddPanelData(UIID.RealNameRewardShowPanel, null, "RealName/RealNameRewardShowPanel");
+            UIDataTable.AddPanelData(EngineUI.RealNameCommitPanel, null, "RealName/RealNameCommitPanel");
             UIDataTable.AddPanelData(EngineUI.RealNameRewardCommitPanel, null, "RealName/RealNameRewardCommitPanel");
             UIDataTable.AddPanelData(UIID.CreditAchievementPanel, null, "CreditPanels_Common/CreditAchievementPanel/CreditAchievementPanel");
             UIDataTable.AddPanelData(UIID.CreditMixAdDisplayPanel, null, "CreditPanels_Common/CreditMixAdDisplayPanel/CreditMixAdDisplayPanel");
+            // The claim buttons beside the balance open the withdraw screens.
+            UIDataTable.AddPanelData(UIID.BonusGamePanel, null, "CreditPanels_Common/CreditWithdrawPanel/CreditAdWithdrawPanel");
+            UIDataTable.AddPanelData(UIID.CubeModePropertyInfoPanel, null, "CreditPanels_Common/CreditWithdrawPanel/CreditWithdrawPanel");
             // The first-water pop of the orchard.
             UIDataTable.AddPanelData(UIID.OrchardGuidePanel, null, "GamePanels/FruitFirstPopPanel");
         }
