@@ -74,11 +74,12 @@ namespace Game.Tests
             Assert.Equal(new[] { "0", "lv:1", "x2", "x0", "历史最高：50", "12.34元" }, new[] { "m_ScoreText", "m_LevelText",
                 "m_HammerCountText", "m_ChangeText", "m_HistoryScoreText", "m_MoneyText" }.Select(p => Get<Text>(hud, p).text));
 
-            // At zero the tips panel is asked for (it has no view) and nothing is spent.
+            // At zero nothing is spent, and the tool panel offers three changes for an ad.
             int[] items = (int[])CubeGameProgressMgr.S.CubeItems.Clone();
             Click(hud, "m_ChangeBtn");
             Assert.Equal(items, CubeGameProgressMgr.S.CubeItems);
-            m_Data.OnChangeCountRefresh(3);
+            TSingleton<AdsMgr>.S.Init(new SDKConfig(), new DspAdsConfig());
+            Click(UIID.CubeModeTipsPanel, "m_AdBtn");
             Assert.Equal("x3", Get<Text>(hud, "m_ChangeText").text);
             Click(hud, "m_ChangeBtn");
             Assert.Equal("x2", Get<Text>(hud, "m_ChangeText").text);
