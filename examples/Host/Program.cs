@@ -175,8 +175,9 @@ namespace Host
                 {
                     continue;
                 }
-                output.WriteLine("[" + Segment(panel) + "]");
-                Describe(panel, Segment(panel), output);
+                string name = Segment(panel);
+                output.WriteLine("[" + name + "]");
+                Describe(panel, name, output);
             }
             foreach (Transform toast in s_UIRoot.transform)
             {

@@ -21,6 +21,9 @@ namespace Ixberex
 
         private string m_WithdrawId;
 
+        // The withdraw mission of that id; null for a 元宝 task.
+        private CreditWithdrawItemData m_Mission;
+
         protected override void OnUIInit()
         {
             m_ConfirmBtn.onClick.AddListener(OnClickConfirm);
@@ -30,24 +33,14 @@ namespace Ixberex
         protected override void OnPanelOpen(params object[] args)
         {
             m_WithdrawId = args[0].ToString();
-            CreditWithdrawItemData item = Mission();
-            double money = item != null ? item.cash : Task().money;
+            m_Mission = DataClassHandler<CreditLocalData>.data.withdrawData.lstItems.Find(p => p.missionId == m_WithdrawId);
+            double money = m_Mission != null ? m_Mission.cash : TSingleton<RichOXMgr>.S.GetWithdrawTasks().First(t => t.id == m_WithdrawId).money;
             m_MoneyText.text = string.Format("{0}元", money);
-        }
-
-        private CreditWithdrawItemData Mission()
-        {
-            return DataClassHandler<CreditLocalData>.data.withdrawData.lstItems.Find(p => p.missionId == m_WithdrawId);
-        }
-
-        private RichOXMgr.WithdrawTask Task()
-        {
-            return TSingleton<RichOXMgr>.S.GetWithdrawTasks().FirstOrDefault(t => t.id == m_WithdrawId);
         }
 
         private void OnClickConfirm()
         {
-            if (Mission() != null)
+            if (m_Mission != null)
             {
                 TSingleton<CreditServerMgr>.S.WithdrawRequest_WXPay(m_WithdrawId,
                     Application.productName, "提现活动_" + DataClassHandler<CreditLocalData>.data.userId);
