@@ -212,8 +212,8 @@ namespace Ixberex
     }
 
     /// <summary>
-    /// A prize bought with ten chips: 1 phone chips (taken by the caller on request), 2 coin
-    /// chips (taken when the reward arrives).
+    /// A prize bought with ten chips of its kind (1 phone, 2 coin), taken by the caller on
+    /// request.
     /// </summary>
     public class CreditJPPrizeData
     {
@@ -232,7 +232,7 @@ namespace Ixberex
 
         public void GetReward()
         {
-            CreditJackpotData.data.AddChips(id, id == 2 ? -10 : 0);
+            CreditJackpotData.data.AddChips(id, 0);
         }
     }
 

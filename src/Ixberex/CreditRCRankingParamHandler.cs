@@ -44,14 +44,14 @@ namespace Ixberex
                 if (response.StatusCode == 200 && string.IsNullOrEmpty(response.Error))
                 {
                     RemoteConfResponse resultJson = JsonMapper.ToObject<RemoteConfResponse>(response.Text);
-                    // The raw response is cached before its success flag is checked. GetRankDatas
-                    // parses it again when no fetch has produced rows yet.
-                    PlayerPrefs.SetString("remote_conf_rankingusers", response.Text);
 
                     // data.v holds the user list as a nested JSON string, so it is parsed a second
                     // time.
                     if (resultJson != null && resultJson.success && !string.IsNullOrEmpty(resultJson.data.v))
                     {
+                        // Only a good response is cached. GetRankDatas parses it again when no
+                        // fetch has produced rows yet.
+                        PlayerPrefs.SetString("remote_conf_rankingusers", response.Text);
                         m_Data = JsonMapper.ToObject<RankParamsResponse>(resultJson.data.v);
                         ExtractParams();                      
 

@@ -222,13 +222,17 @@ namespace Ixberex
                     }
                     TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.GetBonusPanel, null, RewardEnum.coin, data.coin_delta, data.record.mission_id, data.record.id, canDouble);
                 }
+                else
+                {
+                    CheckConfTaskCompletion(data);
+                }
             }
         }
 
         private void CheckConfTaskCompletion(CreditHttpPortData.Mission_Submit.SubData data) 
         {
             // 优先判断是否为参数任务，如果是则不走老逻辑
-            if (m_Validator == null || m_Validator.HandleGameItemMission(data))
+            if (m_Validator != null && m_Validator.HandleGameItemMission(data))
                 return;
 
             string originMissionId = CreditUtils.GetOriginMissionId(data.record.mission_id);

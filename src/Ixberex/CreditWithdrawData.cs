@@ -38,9 +38,9 @@ namespace Ixberex
 
                     CreditWithdrawItemData itemData = new CreditWithdrawItemData();
                     itemData.SetDirtyRecorder(m_Recorder);
-                    // double.Parse throws on text that is not a number, and its parsing follows
-                    // the current culture.
-                    itemData.cash = double.Parse(data.cash);
+                    // double.Parse throws on text that is not a number; the table writes cash with
+                    // a dot on every locale.
+                    itemData.cash = double.Parse(data.cash, System.Globalization.CultureInfo.InvariantCulture);
                     itemData.needPt = data.needPt;
                     itemData.SetDataDirty();
 

@@ -80,8 +80,8 @@ namespace Ixberex
             this.m_MissionId = data.missionId;
             this.m_NeedPt = data.needPt;
 
-            // Placeholder entries return here, so the cash, price, badge visibility and title keep
-            // whatever an earlier call wrote.
+            // Placeholder entries return here, so the cash, price and title keep whatever an earlier
+            // call wrote; the overlay covers them and the badge is hidden.
             if (TDConditionTable.GetFakeDrawCondition().CheckHasMissionId(data.missionId))
             {
                 if (m_FakeImage != null)
@@ -94,9 +94,14 @@ namespace Ixberex
 
             this.m_TxtCash.text = string.Format("{0}元", data.cash);
             this.m_TxtPt.text = string.Format("售价:{0}{1}", data.needPt, "金币");
+            if (m_FakeImage != null)
+            {
+                m_FakeImage.enabled = false;
+            }
             if (m_ImgNew != null)
             {
                 // The "new" badge shows only when limit is exactly 1.
+                m_ImgNew.enabled = true;
                 m_ImgNew.gameObject.SetActive(data.limit == 1 ? true : false);
             }
 

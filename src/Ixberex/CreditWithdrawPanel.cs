@@ -218,9 +218,9 @@ namespace Ixberex
         /// </summary>
         private void InitRoxDrawItems()
         {
-            // Any existing list counts as built, even an empty one. After the first call,
-            // OnNormalStrategyFetched only refreshes and never adds items.
-            if (m_RoxItems != null)
+            // The flag is set only once at least one item is created. If there are no tasks yet, a
+            // later OnNormalStrategyFetched gets another chance to build the list.
+            if (m_RoxInited)
                 return;
 
             m_RoxItems = new List<CreditWithdrawItem>();

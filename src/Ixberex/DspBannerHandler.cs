@@ -64,7 +64,6 @@ namespace Ixberex
         void OnAdClosed(System.Object sender, EventArgs e)
         {
             HandleOnAdClosed();
-            HandleOnAdRewarded();
         }
 
         void OnAdLoaded(System.Object sender, EventArgs e)

@@ -132,6 +132,7 @@ namespace Game.Tests
             EventSystem.S.Send(CreditEventID.OnCreditUserInfoFetched);
             Assert.False(FloatBXMgr.S.open);
             Assert.False(OpenFloatBX("huawei").open);
+            FloatBXMgr.S.SendClickWater();
             TestWorld.Reset();
             Assert.True(OpenFloatBX(CustomExtensions.GetSDKChannel()).open);
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using CreditHttpPortData;
 using Ixberex;
 using SydaTia.Game;
@@ -32,6 +33,8 @@ namespace Game.Tests
         [Fact]
         public void InitAllBuildsTheOptionsFromTheWithdrawTable()
         {
+            // The table writes cash with a dot on every locale.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             CreditWithdrawData data = Start();
             Assert.Equal(TDCreditWithdrawTable.dataList.Count, data.lstItems.Count);
             Assert.Equal(0.3, data.lstItems[0].cash);

@@ -128,6 +128,18 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => CreditLocalData.data.strPt == "1800", 5f));
             Assert.Null(UIMgr.S.FindPanel(CreditUI.GetPropertyPanel));
 
+            // TV pieces double through the piece holder.
+            Click(Open(CreditUI.GetPropertyPanel, PropertyType.TvPiece, "3", 2), "m_BtnDouble");
+            Assert.True(EngineLoop.RunUntil(() => CreditJackpotData.data.m_TotalPhoneChip == 3, 5f));
+
+            // The banner view follows this opening's type: a game token not yet taken keeps the
+            // main view even on the remote's fake-view count.
+            Assert.True(EngineLoop.RunUntil(() => CreditRemoteConfMgr.S.coinCtrHandler.ctrUpDuration > 0, 10f));
+            GetPropertyPanel.count = CreditRemoteConfMgr.S.coinCtrHandler.ctrUpStart;
+            Open(CreditUI.GetPropertyPanel, PropertyType.GameToken, "100");
+            Assert.True(AdsMgr.S.GetHandler("MainMixView").isShowing);
+            Assert.False(AdsMgr.S.GetHandler("FakeMixView").isShowing);
+
             AbstractPanel guide = Open(CreditUI.GuidePropertyPanel, "coin_icon", "500");
             Assert.Equal("获得" + new BigInteger("500").BigToShortString() + "金币!", Text(guide, "m_TxtMainValue"));
         }
@@ -217,10 +229,12 @@ namespace Game.Tests
         {
             GameServer server = TestWorld.Server(d => d.Replace("\"inviteCountNeed\": 3", "\"inviteCountNeed\": 0"));
             Launch();
-            // Nothing here fetches RichOX withdraw tasks, so one task and the 元宝 are put in place.
+            AbstractPanel panel = Open(CreditUI.CreditWithdrawPanel);
+            // Nothing here fetches RichOX withdraw tasks, so one task and the 元宝 are put in place
+            // after the panel opened, and the strategy fetch is announced.
             ((List<RichOXMgr.WithdrawTask>)Field(RichOXMgr.S, "m_WithdrawTasks")).Add(new RichOXMgr.WithdrawTask { id = "ingot_1", need = 10000, money = 1 });
             ((Dictionary<string, double>)Field(RichOXMgr.S, "m_Assets"))["元宝"] = 15000;
-            AbstractPanel panel = Open(CreditUI.CreditWithdrawPanel);
+            EventSystem.S.Send(OXEventID.OnNormalStrategyFetched);
             CreditWithdrawItem fission = Get<Transform>(panel, "m_FissionItemRoot").GetComponentInChildren<CreditWithdrawItem>();
             fission.GetComponent<Toggle>().isOn = true;
             Assert.Equal(string.Format("红包券达到{0}", fission.data.withdrawNeed * 100d), Text(panel, "m_ConditionText"));
@@ -282,13 +296,26 @@ namespace Game.Tests
             AdsMgr.S.Init(new SDKConfig(), new DspAdsConfig { appid = "app" });
             T Row<T>() where T : Component => UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name)).GetComponent<T>();
             CreditWithdrawItem item = Row<CreditWithdrawItem>();
-            item.UpdateItem(0, new CreditWithdrawItemData { missionId = TDConditionTable.GetWatchAdCondition().GetMissionId(0), cash = 1, needPt = 100 });
+            string fake = TDConditionTable.GetFakeDrawCondition().GetMissionId(0);
+            item.UpdateItem(0, new CreditWithdrawItemData { missionId = fake });
+            // A placeholder's overlay and hidden badge go when the row shows a normal entry.
+            item.UpdateItem(0, new CreditWithdrawItemData { missionId = TDConditionTable.GetWatchAdCondition().GetMissionId(0), cash = 1, needPt = 100, limit = 1 });
+            Assert.False(Get<Image>(item, "m_FakeImage").enabled);
+            Assert.True(Get<Image>(item, "m_ImgNew").enabled && Get<Image>(item, "m_ImgNew").gameObject.activeSelf);
             CreditWithdrawConditionItemBase condition = Row<CreditWithdrawConditionItemBase>();
             condition.RefreshItem(item);
             Assert.Equal("去观看", Text(condition, "m_FinishText"));
+            Assert.Equal(161 / 255f, Get<Image>(condition, "m_FinishImage").color.g, 3);
             Assert.False(condition.MissionComplete());
             Click(condition, "m_FinishButton");
             Assert.True(EngineLoop.RunUntil(() => Text(condition, "m_FinishText").EndsWith(" s"), 5f));
+
+            // A fake-draw row after today's withdrawal shows its own rule and no count.
+            CreditLocalData.data.activityDrawData.dailyFakeDrawed = true;
+            item.UpdateItem(0, new CreditWithdrawItemData { missionId = fake });
+            condition.RefreshItem(item);
+            Assert.Equal(string.Format(TDConditionTable.GetFakeDrawCondition().title, CreditLocalData.data.activityDrawData.GetFakeDrawTarget()), Text(condition, "m_DrawRuleText"));
+            Assert.Equal("", Text(condition, "m_DrawProgressCountText"));
 
             AbstractPanel panel = Open(UIID.CreditAchievementPanel);
             CreditMoreChanceItemBase chance = Row<CreditMoreChanceItemBase>();
@@ -297,6 +324,10 @@ namespace Game.Tests
             Assert.Equal(CreditJackpotData.data.GetCreditJPTaskDatas()[taskId].m_title, Text(chance, "m_TitleTxt"));
             Assert.Equal("领取", Text(chance, "m_ButtonTxt"));
             Assert.False(Get<Button>(chance, "m_GetBtn").interactable);
+            // A claimed task's row moves on to the next task; the claimed one keeps its id.
+            EventSystem.S.Send(CreditEventID.OnJackPotActDone, CreditJackpotData.data.GetCreditJPTaskDatas()[taskId].portId);
+            Assert.Equal(taskId, CreditJackpotData.data.GetCreditJPTaskDatas()[taskId].m_Taskid);
+            Assert.Equal(CreditJackpotData.data.GetCreditJPTaskDatas()[taskId + 1].m_title, Text(chance, "m_TitleTxt"));
 
             CreditActPrizeItemBase prize = Row<CreditActPrizeItemBase>();
             CreditJackpotData.data.m_TotalPhoneChip = 9;
@@ -307,6 +338,11 @@ namespace Game.Tests
             EventSystem.S.Send(CreditEventID.OnActValueChanged);
             Click(prize, "m_RequestButton");
             Assert.Equal(2, CreditJackpotData.data.m_TotalPhoneChip);
+            CreditActPrizeItemBase coins = Row<CreditActPrizeItemBase>();
+            CreditJackpotData.data.m_TotalCoinsChip = 12;
+            coins.InitItem(2);
+            Click(coins, "m_RequestButton");
+            Assert.Equal(2, CreditJackpotData.data.m_TotalCoinsChip);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Ixberex;
 using SydaTia.Game;
@@ -39,6 +40,9 @@ namespace Game.Tests
             FloatBXRcHandler.Data data = TSingleton<CreditRemoteConfMgr>.S.floatBxRcHandler.remoteData;
             Assert.Contains(CustomExtensions.GetSDKChannel(), data.channelList);
             Assert.Equal(0.5f, data.GetOrchardOpen());
+            // The remote writes a dot on every locale.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(0.5f, data.GetOrchardOpen());
 
             // A handler that has not fetched answers from the cached reply.
             var rows = new CreditRCRankingParamHandler().GetRankDatas();
@@ -73,6 +77,7 @@ namespace Game.Tests
         static void NewUser(string wechatCode = null)
         {
             TDTableLoader.Load(CreditMgr.S.CombineMetaData(new TDTableMetaData[0]));
+            CreditMgr.S.OnTableLoaded();
             CreditMgr.S.RegisterPanels();
             TSingleton<CreditServerMgr>.S.Init();
             TSingleton<CreditTaskMgr>.S.Init();
@@ -148,6 +153,11 @@ namespace Game.Tests
             TSingleton<CreditServerMgr>.S.WithdrawRequest_WXPay("withdraw_0_3", "", "");
             Assert.True(EngineLoop.RunUntil(() => error != null, 10f));
             Assert.Equal("该档位提现次数已用完", Uri.UnescapeDataString((string)error[0]));
+
+            // A verified daily task is claimed, and its reward pops up.
+            TSingleton<CreditServerMgr>.S.MissionSubmit("daily_daka");
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.S.FindPanel(CreditUI.GetPropertyPanel) != null, 10f));
+            Assert.True(CreditLocalData.data.taskData.GetDailyMap()[TDCreditTaskTable.GetTaskConf("daily_daka").id].rewarded);
         }
 
         [Fact]

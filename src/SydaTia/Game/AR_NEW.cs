@@ -101,6 +101,8 @@ namespace SydaTia.Game
             this.RegisterEvent<CreditEventID>(CreditEventID.OnCreditPtUpdate, UpdateFormula);               
             this.RegisterEvent<SDKEventID>(SDKEventID.OnMixViewViewClicked, OnClick);
 
+            // IsGasTaken reads this opening's type.
+            m_Type = args[0].ToString().GetStringEnum<PropertyType>();
             int height;
             // The fake view is used only when IsGasTaken holds, the remote ctrUpDuration is above
             // zero (which also keeps the modulo away from zero), and the opening count lands on
@@ -131,7 +133,6 @@ namespace SydaTia.Game
             m_BtnDouble.gameObject.SetActive(false);
             m_MissionId = m_DoubleId = m_IconName = null;
 
-            PropertyType type = args[0].ToString().GetStringEnum<PropertyType>();
             DealWithArgs(args);
             // Set true only when a doubling offer is shown. OnClickDouble and OnClose clear it
             // again.
@@ -308,9 +309,9 @@ namespace SydaTia.Game
                 m_CuurrentView.HideAd();
             }
   
-            // IphonePiece, IphoneSuperPiece and CoinBagPiece use the double-valued holder and
-            // callback. All other types use the BigInteger holder.
-            if (m_Type == PropertyType.IphonePiece || m_Type == PropertyType.IphoneSuperPiece || m_Type == PropertyType.CoinBagPiece)
+            // The piece types (phone, TV and coin bag) use the double-valued holder and callback.
+            // All other types use the BigInteger holder.
+            if (m_Type == PropertyType.IphonePiece || m_Type == PropertyType.IphoneSuperPiece || m_Type == PropertyType.CoinBagPiece || m_Type == PropertyType.TvPiece || m_Type == PropertyType.TvSuperPiece)
             {
                 // The holder is stored on the manager before the ad plays, so the success callback
                 // can pay out after this panel is closed.
@@ -331,7 +332,8 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// Returns null for any type without a case, including Upgrade and the piece types.
+        /// Returns null for any type without a case, including Upgrade; the piece types use
+        /// SetPropertyHolderOfDouble.
         /// </summary>
         private IGetPropertyHolder SetPropertyHolder()
         {

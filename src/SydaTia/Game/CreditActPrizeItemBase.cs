@@ -37,7 +37,10 @@ namespace SydaTia.Game
             }
             else
             {
-                m_Data.RequestAward(DataClassHandler<CreditJackpotData>.data.m_TotalCoinsChip);
+                if (m_Data.RequestAward(DataClassHandler<CreditJackpotData>.data.m_TotalCoinsChip))
+                {
+                    DataClassHandler<CreditJackpotData>.data.m_TotalCoinsChip -= 10;
+                }
             }
         }
         public void InitItem(int id)

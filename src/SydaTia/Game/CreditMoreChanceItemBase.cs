@@ -102,11 +102,11 @@ namespace SydaTia.Game
                 M_JPdata.GetReward();
 				TSingleton<FloatMessage>.S.ShowMsg("获得"+M_JPdata.m_title);
 
-                // After a claim the row advances to the next task id, at most 36. The id is
-                // incremented on the finished task's data before the lookup.
+                // After a claim the row advances to the next task id, at most 36. The finished
+                // task's data keeps its own id.
                 if (M_JPdata.m_Taskid < 36)//更新下一个数据
                 {
-                    M_JPdata = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[++M_JPdata.m_Taskid];
+                    M_JPdata = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[M_JPdata.m_Taskid + 1];
                     UpdateUI();
                 }
                 UpdateUI();
@@ -160,7 +160,7 @@ namespace SydaTia.Game
                     }
                     else
                     {
-                        m_ButtonTxt.text = "领取";
+                        m_ButtonTxt.text = "已领取";
                     }
                 }
                 else

@@ -113,15 +113,17 @@ namespace SydaTia.Game
         private void RefreshFakeDrawCondition()
         {
             // Once today's withdrawal is done, the row shows as finished with no button listener
-            // and skips the progress numbers.
+            // and no progress numbers.
             if (DataClassHandler<CreditLocalData>.data.activityDrawData.dailyFakeDrawed)
             {
+                m_DrawRuleText.text = string.Format(TDConditionTable.GetFakeDrawCondition().title, DataClassHandler<CreditLocalData>.data.activityDrawData.GetFakeDrawTarget());
+                m_DrawProgressCountText.text = "";
                 m_FinishButton.onClick.RemoveAllListeners();
                 m_ActiveIcon.enabled = true;
                 m_ReadyImg.enabled = false;
                 m_ProgressImage.fillAmount = 1;
                 m_FinishText.text = "<color=#FF5A00>完成</color>";
-                m_FinishImage.color = new Color(154, 154, 154);
+                m_FinishImage.color = new Color32(154, 154, 154, 255);
                 m_FinishImage.enabled = false;
                 m_DrawProgressDesText.text = "今日已经提现过了，明日再来";
                 return;
@@ -255,7 +257,7 @@ namespace SydaTia.Game
             if (finish)
             {
                 m_FinishText.text = "<color=#FF5A00>完成</color>";
-                m_FinishImage.color = new Color(154, 154, 154);
+                m_FinishImage.color = new Color32(154, 154, 154, 255);
                 m_FinishImage.enabled = false;
             }
             else
@@ -267,7 +269,7 @@ namespace SydaTia.Game
                 });
                 m_FinishText.color = Color.white;
                 m_FinishText.text = "未完成";
-                m_FinishImage.color = new Color(154, 154, 154);
+                m_FinishImage.color = new Color32(154, 154, 154, 255);
                 m_FinishImage.enabled = true;
             }
         }
@@ -280,7 +282,7 @@ namespace SydaTia.Game
             if (finish)
             {
                 m_FinishText.text = "<color=#FF5A00>完成</color>";
-                m_FinishImage.color = new Color(154, 154, 154);
+                m_FinishImage.color = new Color32(154, 154, 154, 255);
                 m_FinishImage.enabled = false;
                 m_ReadyImg.enabled = false;
             }
@@ -292,7 +294,7 @@ namespace SydaTia.Game
                 {
                     m_FinishText.color = Color.white;
                     m_FinishText.text = "去观看";
-                    m_FinishImage.color = new Color(255, 161, 16);
+                    m_FinishImage.color = new Color32(255, 161, 16, 255);
                     m_FinishImage.enabled = true;
                     m_ReadyImg.enabled = true;
                     m_FinishButton.onClick.AddListener(TryToWatchAd);
@@ -300,7 +302,7 @@ namespace SydaTia.Game
                 else
                 {
                     m_FinishText.color = Color.white;
-                    m_FinishImage.color = new Color(154, 154, 154);
+                    m_FinishImage.color = new Color32(154, 154, 154, 255);
                     m_FinishImage.enabled = true;
                     m_ReadyImg.enabled = false;
                     // Guard so repeated events during a cooldown don't start parallel countdowns
@@ -323,7 +325,7 @@ namespace SydaTia.Game
             if (finish)
             {
                 m_FinishText.text = "<color=#FF5A00>完成</color>";
-                m_FinishImage.color = new Color(154, 154, 154);
+                m_FinishImage.color = new Color32(154, 154, 154, 255);
                 m_FinishImage.enabled = false;
                 m_DrawProgressDesText.text = "恭喜完成任务，可以提现啦";
             }
@@ -331,7 +333,7 @@ namespace SydaTia.Game
             {
                 m_FinishText.color = Color.white;
                 m_FinishText.text = "未完成";
-                m_FinishImage.color = new Color(154, 154, 154);
+                m_FinishImage.color = new Color32(154, 154, 154, 255);
                 m_FinishImage.enabled = true;
             }
         }
@@ -365,7 +367,7 @@ namespace SydaTia.Game
             // This restores the ready look without a full refresh. The TryToWatchAd listener added
             // before the countdown is still attached.
             m_FinishText.text = "去观看";
-            m_FinishImage.color = new Color(255, 161, 16);
+            m_FinishImage.color = new Color32(255, 161, 16, 255);
             m_ReadyImg.enabled = true;
             m_IsCountting = false;
         }

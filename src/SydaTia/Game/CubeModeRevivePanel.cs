@@ -29,6 +29,8 @@ namespace SydaTia.Game
 		
 		[SerializeField] 
 		private Button m_SkipBtn;
+
+		private Coroutine m_CountDown;
 		
 		protected override void OnUIInit()
 		{
@@ -61,13 +63,13 @@ namespace SydaTia.Game
 		{
 			base.OnPanelOpen(args);
 			m_ScoreValueText.text = TMonoSingleton<CubeGameProgressMgr>.S.Score.ToString();
-			StartCoroutine(CountDown());
+			m_CountDown = StartCoroutine(CountDown());
 		}
 
 		protected override void OnPanelHideComplete()
 		{
 			base.OnPanelHideComplete();
-			StopCoroutine(CountDown());
+			StopCoroutine(m_CountDown);
 		}
 
 		/// <summary>

@@ -228,7 +228,7 @@ namespace SydaTia.Game
                 m_Handler.SubmitActivityMission(3);
             }
 
-            if (m_Handler.FirstGetWater())
+            if (m_Handler != null && m_Handler.FirstGetWater())
             {
                 TMonoSingleton<UIMgr>.S.OpenPanel(UIID.OrchardGuidePanel);
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using LitJson;
 using Proyecto26;
 using Ixberex;
@@ -20,17 +21,17 @@ namespace SydaTia.Game
 
             public float GetBxmOpen()
             {
-                return float.Parse(bxm_open);
+                return float.Parse(bxm_open, CultureInfo.InvariantCulture);
             }
             
             public float GetBxnOpen()
             {
-                return float.Parse(bxn_open);
+                return float.Parse(bxn_open, CultureInfo.InvariantCulture);
             }
             
             public float GetOrchardOpen()
             {
-                return float.Parse(orchard_open);
+                return float.Parse(orchard_open, CultureInfo.InvariantCulture);
             }
         }
 

@@ -70,6 +70,8 @@ namespace SydaTia.Game
 			if (TMonoSingleton<CubeGameProgressMgr>.S.CheckGridFilledByPosition(worldPos, out row, out col))
 			{
 				m_Anim.Play();
+				// Spent on release, not after the swing, so a press during the swing sees it gone.
+				TSingleton<GameDataMgr>.S.GetCubeModeData().OnHammerCountRefresh(-1);
 				StartCoroutine(UseHammer(row, col));
 			}
 			else
@@ -84,8 +86,6 @@ namespace SydaTia.Game
 		{
 			yield return new WaitForSeconds(0.4f);
 			TMonoSingleton<CubeGameProgressMgr>.S.OnUsingHammer(row,col);
-			// A hammer is spent only here, after the delayed smash, not on release.
-			TSingleton<GameDataMgr>.S.GetCubeModeData().OnHammerCountRefresh(-1);
 			m_HammerRect.localPosition = Vector3.zero;
 			m_HammerImg.enabled = false;
 			m_Anim.Stop();

@@ -152,10 +152,10 @@ namespace SydaTia.Game
 
 		private IEnumerator LoadIcon()
 		{
-			var request = UnityWebRequest.Get(iconUrl);
+			using var request = UnityWebRequest.Get(iconUrl);
 			yield return request.SendWebRequest();
 
-			if (!request.isNetworkError)
+			if (!request.isNetworkError && !request.isHttpError)
 			{
 				byte[] data = request.downloadHandler.data;
 				// Overwrites the previous icon and announces it only after the file is written.

@@ -176,17 +176,21 @@ namespace VelneDor.Platforms.iOS
 
         public void Destroy()
         {
-            mTrackerPtr = IntPtr.Zero;
+            TrackerPtr = IntPtr.Zero;
         }
 
         /// <summary>
-        /// Frees the GCHandle. After this the IntPtr in mTrackerClientPtr is no longer a valid
-        /// handle and must not be converted back to a GCHandle.
+        /// Frees the GCHandle once; mTrackerClientPtr is then zero, so a second call skips it.
         /// </summary>
         public void Dispose()
         {
             Destroy();
-            ((GCHandle)mTrackerClientPtr).Free();
+            if (mTrackerClientPtr != IntPtr.Zero)
+            {
+                ((GCHandle)mTrackerClientPtr).Free();
+                mTrackerClientPtr = IntPtr.Zero;
+            }
+            GC.SuppressFinalize(this);
         }
 
         ~DorneZoTrackerClient()

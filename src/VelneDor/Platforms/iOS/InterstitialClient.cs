@@ -100,8 +100,13 @@ namespace VelneDor.Platforms.iOS
         public void Dispose()
         {
             ((IInterstitialClient) this).Destroy();
-            GCHandle handle = (GCHandle) this.mInterstitialClientPtr;
-            handle.Free();
+            if (this.mInterstitialClientPtr != IntPtr.Zero)
+            {
+                GCHandle handle = (GCHandle) this.mInterstitialClientPtr;
+                handle.Free();
+                this.mInterstitialClientPtr = IntPtr.Zero;
+            }
+            GC.SuppressFinalize(this);
         }
 
         #endregion

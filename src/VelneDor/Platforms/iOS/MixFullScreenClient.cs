@@ -114,8 +114,13 @@ namespace VelneDor.Platforms.iOS
         public void Dispose()
         {
             ((IMixFullScreenClient) this).Destroy();
-            GCHandle handle = (GCHandle) this.mMixFullScreenClientPtr;
-            handle.Free();
+            if (this.mMixFullScreenClientPtr != IntPtr.Zero)
+            {
+                GCHandle handle = (GCHandle) this.mMixFullScreenClientPtr;
+                handle.Free();
+                this.mMixFullScreenClientPtr = IntPtr.Zero;
+            }
+            GC.SuppressFinalize(this);
         }
 
         #endregion

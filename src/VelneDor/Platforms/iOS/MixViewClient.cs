@@ -150,8 +150,13 @@ namespace VelneDor.Platforms.iOS
         public void Dispose()
         {
             ((IMixViewClient) this).Destroy();
-            GCHandle handle = (GCHandle) this.mMixViewClientPtr;
-            handle.Free();
+            if (this.mMixViewClientPtr != IntPtr.Zero)
+            {
+                GCHandle handle = (GCHandle) this.mMixViewClientPtr;
+                handle.Free();
+                this.mMixViewClientPtr = IntPtr.Zero;
+            }
+            GC.SuppressFinalize(this);
         }
 
 

@@ -301,12 +301,16 @@ namespace VelneDor.Platforms.iOS
 
         /// <summary>
         /// Order matters: the native ad is destroyed before the handle is freed, so no native
-        /// callback can arrive with a freed handle.
+        /// callback can arrive with a freed handle. A second call skips the free.
         /// </summary>
         public void Dispose()
         {
             Destroy();
-            GCHandle.FromIntPtr(mRewardedVideoClientPtr).Free();
+            if (mRewardedVideoClientPtr != IntPtr.Zero)
+            {
+                GCHandle.FromIntPtr(mRewardedVideoClientPtr).Free();
+                mRewardedVideoClientPtr = IntPtr.Zero;
+            }
             GC.SuppressFinalize(this);
         }
         
