@@ -112,12 +112,13 @@ namespace SydaTia.Game
 
         private void RefreshFakeDrawCondition()
         {
+            var MaxValueFake = DataClassHandler<CreditLocalData>.data.activityDrawData.GetFakeDrawTarget();
+            m_DrawRuleText.text = string.Format(TDConditionTable.GetFakeDrawCondition().title, MaxValueFake);
+            m_DrawProgressCountText.text = "";
             // Once today's withdrawal is done, the row shows as finished with no button listener
             // and no progress numbers.
             if (DataClassHandler<CreditLocalData>.data.activityDrawData.dailyFakeDrawed)
             {
-                m_DrawRuleText.text = string.Format(TDConditionTable.GetFakeDrawCondition().title, DataClassHandler<CreditLocalData>.data.activityDrawData.GetFakeDrawTarget());
-                m_DrawProgressCountText.text = "";
                 m_FinishButton.onClick.RemoveAllListeners();
                 m_ActiveIcon.enabled = true;
                 m_ReadyImg.enabled = false;
@@ -129,14 +130,11 @@ namespace SydaTia.Game
                 return;
             }
 
-            var MaxValueFake = DataClassHandler<CreditLocalData>.data.activityDrawData.GetFakeDrawTarget();
             var dailyGetCoin = DataClassHandler<CreditLocalData>.data.activityDrawData.dailyGetCoin;
 
-            m_DrawRuleText.text = string.Format(TDConditionTable.GetFakeDrawCondition().title, MaxValueFake);
             // dailyGetCoin is divided by 100 before being compared with the target. For example,
             // 2500 against a target of 50 gives 25 of 50, a fill of 0.5 and a needValue of 25.
             m_ProgressImage.fillAmount = (float)dailyGetCoin / 100f / (float)MaxValueFake;
-            m_DrawProgressCountText.text = "";
             var needValue = MaxValueFake - dailyGetCoin / 100f;
             // Clamped so the text never shows a negative remainder past the target, and the finish
             // check then sees exactly 0.
