@@ -5,7 +5,7 @@ namespace Ixberex
     /// </summary>
     public class ADLabelDefine
     {
-        public static string CLKICK = "click";
+        public static string CLICK = "click";
         public static string REWARD = "reward";
         public static string ABANDON = "abandon";
         public static string SHOW = "show";

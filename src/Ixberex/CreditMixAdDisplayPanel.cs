@@ -37,8 +37,7 @@ namespace Ixberex
             m_OnCloseCallback = null;
             if (args[0] != null)
             {
-                var firstKey = args[0] as string;
-                m_AdView.BindAdInterface(firstKey);
+                m_AdView.BindAdInterface(args[0] as string);
             }
             if (args[1] != null)
             {

@@ -110,10 +110,10 @@ namespace Ixberex
         {
             if (m_LstRankDatas == null)
             {
-                string tmpStr = PlayerPrefs.GetString("remote_conf_rankingusers", "");
-                if (!string.IsNullOrEmpty(tmpStr))
+                string cachedText = PlayerPrefs.GetString("remote_conf_rankingusers", "");
+                if (!string.IsNullOrEmpty(cachedText))
                 {
-                    RemoteConfResponse resultJson = JsonMapper.ToObject<RemoteConfResponse>(tmpStr);
+                    RemoteConfResponse resultJson = JsonMapper.ToObject<RemoteConfResponse>(cachedText);
                     if (resultJson != null && resultJson.success && !string.IsNullOrEmpty(resultJson.data.v))
                     {
                         m_Data = JsonMapper.ToObject<RankParamsResponse>(resultJson.data.v);

@@ -88,29 +88,29 @@ namespace Ixberex
 			// per build channel. "ios" and "xmi" handlers always read those fixed channels,
 			// whatever the build.
 			string sdkChannel = CustomExtensions.GetSDKChannel();
-			string wid = "all";
+			string allChannelId = "all";
 
-			fullAdHandler = RegisterHandler(wid, new CreditRCAdCDHandler("fullad_cd"));
-			invitationHandler = RegisterHandler(wid, new CreditRCInvitationHandler());
-			coinDampingHandler = RegisterHandler(wid, new CreditRCCoinDampHandler());
-			commonHandler = RegisterHandler(wid, new CreditRCCommonParamHandler());
-			bonusHandler = RegisterHandler(wid, new CreditRCBonusHandler());
-			rewardConfigHandler = RegisterHandler(wid, new CreditRCRewardConfigHandler());
-			cubeModeLevelScoreHandler = RegisterHandler(wid, new CreditRCLevelScoreHandler());
-			bonusSpeedHandler = RegisterHandler(wid, new CreditRCBonusSpeedHandler());
+			fullAdHandler = RegisterHandler(allChannelId, new CreditRCAdCDHandler("fullad_cd"));
+			invitationHandler = RegisterHandler(allChannelId, new CreditRCInvitationHandler());
+			coinDampingHandler = RegisterHandler(allChannelId, new CreditRCCoinDampHandler());
+			commonHandler = RegisterHandler(allChannelId, new CreditRCCommonParamHandler());
+			bonusHandler = RegisterHandler(allChannelId, new CreditRCBonusHandler());
+			rewardConfigHandler = RegisterHandler(allChannelId, new CreditRCRewardConfigHandler());
+			cubeModeLevelScoreHandler = RegisterHandler(allChannelId, new CreditRCLevelScoreHandler());
+			bonusSpeedHandler = RegisterHandler(allChannelId, new CreditRCBonusSpeedHandler());
 			wzOpenHandler = RegisterHandler("ios", new CreditRCWZOpenHandler());
 			intercountHandler = RegisterHandler("ios", new CreditInterAdCountHandler());
 			redpackageHandler = RegisterHandler("ios", new CreditRedPackageCountHandler());
 			doubleadHandler = RegisterHandler("ios", new CreditDoubleAdCountHandler());
-			bonusLevelLimitHandler = RegisterHandler(wid, new CreditRCBonusLevelLimitConfigHandler());
-			firstBonusValueHandler = RegisterHandler(wid, new CreditRCOneValueHandler<float>("big_first_redpack_amount"));
+			bonusLevelLimitHandler = RegisterHandler(allChannelId, new CreditRCBonusLevelLimitConfigHandler());
+			firstBonusValueHandler = RegisterHandler(allChannelId, new CreditRCOneValueHandler<float>("big_first_redpack_amount"));
 			
-			activityValueHandler = RegisterHandler(wid, new CreditActivityQuickDrawParamsHandler());
-			invitedActivityDataHandler = RegisterHandler(wid, new CreditInvitedDataHandler());
-			creditCodeRewardHandler = RegisterHandler(wid, new CreditCodeRewardHandler());
-			creditSmallDrawHandler = RegisterHandler(wid, new CreditSmallDrawHandler());
-			creditPushTimeHandler = RegisterHandler(wid, new CreditPushTimeHandler());
-			creditHttpTimeHandler = RegisterHandler(wid, new CreditHttpTimeHandler());
+			activityValueHandler = RegisterHandler(allChannelId, new CreditActivityQuickDrawParamsHandler());
+			invitedActivityDataHandler = RegisterHandler(allChannelId, new CreditInvitedDataHandler());
+			creditCodeRewardHandler = RegisterHandler(allChannelId, new CreditCodeRewardHandler());
+			creditSmallDrawHandler = RegisterHandler(allChannelId, new CreditSmallDrawHandler());
+			creditPushTimeHandler = RegisterHandler(allChannelId, new CreditPushTimeHandler());
+			creditHttpTimeHandler = RegisterHandler(allChannelId, new CreditHttpTimeHandler());
 
 			withdrawHandler = RegisterHandler(sdkChannel, new CreditRCWithdrawHandler());
 			coinCtrHandler =
@@ -118,35 +118,35 @@ namespace Ixberex
 			fullCtrHandler =
 				RegisterHandler(sdkChannel, new CreditRCCtrUpHandler("ctrup_frequency_full"));
 			actHandler = RegisterHandler(sdkChannel, new CreditRCActivityHandler());
-			serviceConfigHandler = RegisterHandler(wid, new CreditServiceConfigHandler());
-			serviceOpenHandler = RegisterHandler(wid, new CreditServiceOpenHandler());
+			serviceConfigHandler = RegisterHandler(allChannelId, new CreditServiceConfigHandler());
+			serviceOpenHandler = RegisterHandler(allChannelId, new CreditServiceOpenHandler());
 
-			creditNotificationHandler = RegisterHandler(wid, new CreditNotificationHandler());
+			creditNotificationHandler = RegisterHandler(allChannelId, new CreditNotificationHandler());
 			
-			creditDrawActivityHandler = RegisterHandler(wid, new CreditDrawActivityHandler());
-			creditRcWeChatShareHandler = RegisterHandler(wid, new CreditRCWeChatShareHandler());
+			creditDrawActivityHandler = RegisterHandler(allChannelId, new CreditDrawActivityHandler());
+			creditRcWeChatShareHandler = RegisterHandler(allChannelId, new CreditRCWeChatShareHandler());
 			
-			splashAdRcHandler = RegisterHandler(wid, new SplashAdRCHandler());
+			splashAdRcHandler = RegisterHandler(allChannelId, new SplashAdRCHandler());
 			creditXiaoMiHandler = RegisterHandler("xmi", new CreditXiaoMiHandler());
-			creditStarCountHandler = RegisterHandler(wid, new CreditStarCountHandler());
-			creditSignCounAbHandler = RegisterHandler(wid, new CreditSignCounAbHandler());
-			creditSignNewHandler = RegisterHandler(wid, new CreditSignNewHandler());
-			fakeInterHandler = RegisterHandler(wid, new CreditRCFakeInterHandler());
+			creditStarCountHandler = RegisterHandler(allChannelId, new CreditStarCountHandler());
+			creditSignCounAbHandler = RegisterHandler(allChannelId, new CreditSignCounAbHandler());
+			creditSignNewHandler = RegisterHandler(allChannelId, new CreditSignNewHandler());
+			fakeInterHandler = RegisterHandler(allChannelId, new CreditRCFakeInterHandler());
 			
-			creditAdDrawHandler = RegisterHandler(wid, new CreditAdDrawHandler());
-			floatBxRcHandler = RegisterHandler(wid, new FloatBXRcHandler());
-			mixviewWcHandler = RegisterHandler(wid, new MixviewWCHandler());
+			creditAdDrawHandler = RegisterHandler(allChannelId, new CreditAdDrawHandler());
+			floatBxRcHandler = RegisterHandler(allChannelId, new FloatBXRcHandler());
+			mixviewWcHandler = RegisterHandler(allChannelId, new MixviewWCHandler());
 			
-			tongHandler = RegisterHandler(wid, new CreditRCTongHandler());
-			missionIdHandler = RegisterHandler(wid, new CreditWithDrawMissionIdHandler());
-			shopCheckLogicCtrl = RegisterHandler(wid, new ShopCheckLogicCtrl());
-			tongShowRemoteCtrl = RegisterHandler(wid, new TongShowRemoteCtrl());
-			antiAddictionHandler = RegisterHandler(wid, new AntiAddictionHandler());
-			luckyRedpackRemoteConfig = RegisterHandler(wid, new LuckyRedpackRemoteConfig());
-			xiaomanHandler = RegisterHandler(wid, new CreditXiaomanHandler());
-			autoClearRemoteHandler = RegisterHandler(wid, new CreditAutoClearHandler());
-			RegisterHandler(wid, new CreditRCRankingParamHandler());
-			vivoRewardToInterHandler = RegisterHandler(wid, new CreditVivoRewardToInterHandler());
+			tongHandler = RegisterHandler(allChannelId, new CreditRCTongHandler());
+			missionIdHandler = RegisterHandler(allChannelId, new CreditWithDrawMissionIdHandler());
+			shopCheckLogicCtrl = RegisterHandler(allChannelId, new ShopCheckLogicCtrl());
+			tongShowRemoteCtrl = RegisterHandler(allChannelId, new TongShowRemoteCtrl());
+			antiAddictionHandler = RegisterHandler(allChannelId, new AntiAddictionHandler());
+			luckyRedpackRemoteConfig = RegisterHandler(allChannelId, new LuckyRedpackRemoteConfig());
+			xiaomanHandler = RegisterHandler(allChannelId, new CreditXiaomanHandler());
+			autoClearRemoteHandler = RegisterHandler(allChannelId, new CreditAutoClearHandler());
+			RegisterHandler(allChannelId, new CreditRCRankingParamHandler());
+			vivoRewardToInterHandler = RegisterHandler(allChannelId, new CreditVivoRewardToInterHandler());
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace Ixberex
 		public RequestHelper GetRequestHelper_Get(string key, string channelId)
 		{
 			string url = string.Format("/v1/kv/{0}/{1}/{2}", CreditHttpConfig.remoteConfAppName, channelId, key);
-			var helper = new RequestHelper()
+			return new RequestHelper()
 			{
 				Uri = CreditHttpConfig.remoteConfUrl + url,
 				Method = "GET",
@@ -179,8 +179,6 @@ namespace Ixberex
 				ContentType = "application/json",
 				Headers = m_Headers
 			};
-
-			return helper;
 		}
 	}
 }

@@ -58,7 +58,7 @@ namespace Ixberex
         /// Only code 0 is success. Any other code goes through HandleCommonError first, so a
         /// caller's failure branch runs after any pop-up has already opened.
         /// </summary>
-        bool IsResponeseCodeOk( int code, string msg, string missionid = "" ) {
+        bool IsResponseCodeOk( int code, string msg, string missionid = "" ) {
             var ok = ( code == 0 );
 
             if( !ok ) {
@@ -148,7 +148,7 @@ namespace Ixberex
             m_HttpHandler.QueryMissionRecord( DataClassHandler<CreditLocalData>.data.userId, ( data ) => {
                 // The callback runs only on success. A failed query gets no callback beyond the
                 // common error handling.
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
                     TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditMissionCompletionQueried, new object[] { data.data.total } );
                     if( callback != null ) {
                         callback( data );
@@ -187,7 +187,7 @@ namespace Ixberex
         public void RegisterWechat( string appId, string code, string inviterCode = null ) {
             // This is the RegisterGuest overload that takes an appId and code.
             m_HttpHandler.RegisterGuest( appId, code, ( data ) => {
-                if( IsResponeseCodeOk( data.code, data.msg, "register_wechat" ) && data.data != null ) {
+                if( IsResponseCodeOk( data.code, data.msg, "register_wechat" ) && data.data != null ) {
                     DataClassHandler<CreditLocalData>.data.UpdateNetData( data.data );
                     TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditUserInfoFetched );
                     if( !string.IsNullOrEmpty( data.data.id ) ) {
@@ -224,7 +224,7 @@ namespace Ixberex
         }
 
         void HandleUserData( UserDataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "handle_user_data" ) && data.data != null ) {
+            if( IsResponseCodeOk( data.code, data.msg, "handle_user_data" ) && data.data != null ) {
                 DataClassHandler<CreditLocalData>.data.UpdateNetData( data.data );
                 TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditUserInfoFetched );
                 if( !string.IsNullOrEmpty( data.data.id ) ) {
@@ -239,7 +239,7 @@ namespace Ixberex
             }
             m_HttpHandler.RequestUserCancel( DataClassHandler<CreditLocalData>.data.userId, data => {
                 // failCallback runs after HandleCommonError has handled the code.
-                if( IsResponeseCodeOk( data.code, data.msg, "request_user_cancle" ) ) {
+                if( IsResponseCodeOk( data.code, data.msg, "request_user_cancle" ) ) {
                     callback?.Invoke();
                 }else {
                     failCallback?.Invoke();
@@ -260,7 +260,7 @@ namespace Ixberex
             m_HttpHandler.ReportCustomRankingParam(DataClassHandler<CreditLocalData>.data.userId, rankingId, value, data => {
                 // Only success is reported. A rejected report surfaces only through
                 // HandleCommonError.
-                if(IsResponeseCodeOk(data.code,data.msg,"")) {
+                if(IsResponseCodeOk(data.code,data.msg,"")) {
                     succCallback?.Invoke();
                 }
             });
@@ -273,7 +273,7 @@ namespace Ixberex
             }
 
             m_HttpHandler.GetCustomRankingList(DataClassHandler<CreditLocalData>.data.userId, rankingId, history, data => {
-                if(IsResponeseCodeOk(data.code,data.msg,"") && data.data != null) {
+                if(IsResponseCodeOk(data.code,data.msg,"") && data.data != null) {
                     succCallback?.Invoke(data.data);
                 }
             });
@@ -288,7 +288,7 @@ namespace Ixberex
             // The current userId is only checked, not sent; targetIds goes to the server as one
             // string.
             m_HttpHandler.GetUserBasicInfo(targetIds, data => {
-                if( IsResponeseCodeOk(data.code,data.msg, "") && data.data != null ) {
+                if( IsResponseCodeOk(data.code,data.msg, "") && data.data != null ) {
                     onSucc?.Invoke( data.data.items );
                 }else {
                     onFail?.Invoke();
@@ -312,7 +312,7 @@ namespace Ixberex
                 return;
             }
             m_HttpHandler.CashMissionSubmit( DataClassHandler<CreditLocalData>.data.userId, missionId, data => {
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
                     // Cash is adjusted by the returned delta, while coin submits overwrite the
                     // coin count with current_coin. A repeated success reply would add the cash
                     // delta twice.
@@ -332,7 +332,7 @@ namespace Ixberex
             }
             // The coin value is sent as the bonus, with cost 0 and multiple 1.
             m_HttpHandler.MissionSubmit( DataClassHandler<CreditLocalData>.data.userId, missionId, data => {
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
                     DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                     callback?.Invoke( data.data );
                 } else {
@@ -346,7 +346,7 @@ namespace Ixberex
                 return;
             }
             m_HttpHandler.MissionSubmit( DataClassHandler<CreditLocalData>.data.userId, missionId, data => {
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
                     // current_coin is the server's total, so the local count is replaced, not
                     // incremented.
                     DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
@@ -364,7 +364,7 @@ namespace Ixberex
                 return;
             }
             m_HttpHandler.MissionSubmit( DataClassHandler<CreditLocalData>.data.userId, missionId, data => {
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
                     DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                     if( callback != null ) {
                         callback( data.data );
@@ -390,7 +390,7 @@ namespace Ixberex
             }
             m_HttpHandler.MissionSubmitMultiple( DataClassHandler<CreditLocalData>.data.userId, missionId, recordId, data => {
                 // No failure path: on error the callback is skipped and CreditTaskMgr is not told.
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
                     DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                     if( callback != null ) {
                         callback( data.data );
@@ -418,13 +418,13 @@ namespace Ixberex
         }
 
         void UpdateMissions( Get_Mission_Info.DataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "get_mission_info" ) && ( data.data != null ) ) {
+            if( IsResponseCodeOk( data.code, data.msg, "get_mission_info" ) && ( data.data != null ) ) {
                 TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditMissionInfoFetched, new object[] { data } );
             }
         }
 
         void HandleMissionRewardMultiple( Mission_Submit_Multi.DataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "mission_multi" ) && data.data != null ) {
+            if( IsResponseCodeOk( data.code, data.msg, "mission_multi" ) && data.data != null ) {
                 DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                 TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditMissionDoubled, new object[] { data.data } );
                 // The panel always shows twice coin_delta, e.g. a coin_delta of 50 shows 100.
@@ -433,7 +433,7 @@ namespace Ixberex
         }
 
         void HandleGlobalMissionQuery( Mission_Query.DataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "global_mission" ) && data.data != null ) {
+            if( IsResponseCodeOk( data.code, data.msg, "global_mission" ) && data.data != null ) {
                 DataClassHandler<CreditLocalData>.data.achievementData.UpdateNetData( data.data.records );
             }
         }
@@ -446,9 +446,8 @@ namespace Ixberex
                 return;
             }
             m_HttpHandler.WithdrawRequest( DataClassHandler<CreditLocalData>.data.userId, missionId, realName, cardId, data => {
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
-                    // current_coin is narrowed to int for SetPtCount.
-                    DataClassHandler<CreditLocalData>.data.SetPtCount( ( int )data.data.current_coin );
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                    DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                     DataClassHandler<CreditLocalData>.data.SetCashCount( data.data.current_cash );
                     // The withdrawal record is added only after a successful reply, and the
                     // progress event carries the missionId.
@@ -468,8 +467,8 @@ namespace Ixberex
                 return;
             }
             m_HttpHandler.WithdrawRequest_WXPay( DataClassHandler<CreditLocalData>.data.userId, missionId, data => {
-                if( IsResponeseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
-                    DataClassHandler<CreditLocalData>.data.SetPtCount( ( int )data.data.current_coin );
+                if( IsResponseCodeOk( data.code, data.msg, missionId ) && data.data != null ) {
+                    DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                     DataClassHandler<CreditLocalData>.data.SetCashCount( data.data.current_cash );
                     DataClassHandler<CreditLocalData>.data.withdrawData.AddRecord( missionId );
                     TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditWithdrawProgressed, new object[] { missionId } );
@@ -501,8 +500,8 @@ namespace Ixberex
             // The exchange result arrives later, so a true return means the request was sent, not
             // that it succeeded.
             m_HttpHandler.RequestExchange( DataClassHandler<CreditLocalData>.data.userId, giftId, email, data => {
-                if( IsResponeseCodeOk( data.code, data.msg, "" ) && data.data != null ) {
-                    DataClassHandler<CreditLocalData>.data.SetPtCount( ( int )data.data.current_coin );
+                if( IsResponseCodeOk( data.code, data.msg, "" ) && data.data != null ) {
+                    DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                     TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditWithdrawProgressed );
                 }
             }, contact, comment );
@@ -510,14 +509,14 @@ namespace Ixberex
         }
 
         void HandleWithdraw( Withdraw_Request.DataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "" ) && data.data != null ) {
-                DataClassHandler<CreditLocalData>.data.SetPtCount( ( int )data.data.current_coin );
+            if( IsResponseCodeOk( data.code, data.msg, "" ) && data.data != null ) {
+                DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.current_coin );
                 TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditWithdrawProgressed );
             }
         }
 
         void RefreshWithdrawInfo( Get_Withdraw_Info.DataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "get_withdraw_info" ) && data.data != null ) {
+            if( IsResponseCodeOk( data.code, data.msg, "get_withdraw_info" ) && data.data != null ) {
                 // The day's exchange rate is passed separately alongside the full payload.
                 DataClassHandler<CreditLocalData>.data.withdrawData.UpdateNetData( data.data.today_exchange_rate, data.data );
             }
@@ -541,7 +540,7 @@ namespace Ixberex
         }
 
         void HandleBindInviteCode( Bind_Invitation.DataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "bind_invite_code" ) && data.data != null ) {
+            if( IsResponseCodeOk( data.code, data.msg, "bind_invite_code" ) && data.data != null ) {
                 // Takes the coin total from the nested user when one is present, otherwise from
                 // current_coin.
                 DataClassHandler<CreditLocalData>.data.SetPtCount( data.data.user == null ? data.data.current_coin : data.data.user.coin );
@@ -555,7 +554,7 @@ namespace Ixberex
         }
 
         void HandleGetInviteRecord( Get_Invitation_Record.DataReceive data ) {
-            if( IsResponeseCodeOk( data.code, data.msg, "get_invite_code" ) && data.data != null ) {
+            if( IsResponseCodeOk( data.code, data.msg, "get_invite_code" ) && data.data != null ) {
                 // The event goes out before CreditJackpotData and inviteActivityData are updated.
                 // Keep that order in mind if a listener reads those stores.
                 TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditInviteInfoFetched, new object[] { data } );
@@ -617,7 +616,7 @@ namespace Ixberex
                 return;
             }
             m_HttpHandler.GetTongInfo( DataClassHandler<CreditLocalData>.data.userId, ( data ) => {
-                if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                if( IsResponseCodeOk( data.code, data.msg ) ) {
                     // The event is raised before onSucc runs.
                     TSingleton<EventSystem>.S.Send<CreditEventID>( CreditEventID.OnCreditTongInfoFetched, new object[] { data.data } );
                     onSucc?.Invoke( data.data );
@@ -637,7 +636,7 @@ namespace Ixberex
             m_HttpHandler.GetTongStudents( DataClassHandler<CreditLocalData>.data.userId,
                 level,
                 ( data ) => {
-                    if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                    if( IsResponseCodeOk( data.code, data.msg ) ) {
                         onSucc?.Invoke( data.data );
                     } else {
                         onFail?.Invoke();
@@ -654,7 +653,7 @@ namespace Ixberex
             m_HttpHandler.GetTongStudentDetail( DataClassHandler<CreditLocalData>.data.userId,
                 stuId,
                 ( data ) => {
-                    if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                    if( IsResponseCodeOk( data.code, data.msg ) ) {
                         onSucc?.Invoke( data.data );
                     } else {
                         onFail?.Invoke();
@@ -668,7 +667,7 @@ namespace Ixberex
             }
             m_HttpHandler.GenTongStar( DataClassHandler<CreditLocalData>.data.userId,
                 ( data ) => {
-                    if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                    if( IsResponseCodeOk( data.code, data.msg ) ) {
                         // Only the star count reaches the caller.
                         onStarGen?.Invoke( data.data.star );
                     } else {
@@ -683,7 +682,7 @@ namespace Ixberex
             }
             m_HttpHandler.GetTongStar( DataClassHandler<CreditLocalData>.data.userId,
                 ( data ) => {
-                    if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                    if( IsResponseCodeOk( data.code, data.msg ) ) {
                         // The callback receives the total stars first, then the change.
                         onStarGet?.Invoke( data.data.star, data.data.star_delta );
                     } else {
@@ -700,7 +699,7 @@ namespace Ixberex
             m_HttpHandler.GetTongInviteAward( DataClassHandler<CreditLocalData>.data.userId,
                 inviteCount,
                 ( data ) => {
-                    if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                    if( IsResponseCodeOk( data.code, data.msg ) ) {
                         onSucc?.Invoke( data.data );
                     } else {
                         onFail?.Invoke( data.msg );
@@ -720,7 +719,7 @@ namespace Ixberex
                 year,
                 month,
                 ( data ) => {
-                    if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                    if( IsResponseCodeOk( data.code, data.msg ) ) {
                         onSucc?.Invoke( data.data );
                     } else {
                         onFail?.Invoke();
@@ -731,7 +730,7 @@ namespace Ixberex
         public void GetTongSettings( Action<Get_Tong_Settings.SubData> onSucc, Action onFail = null ) {
             // The only Tong request that needs no userId.
             m_HttpHandler.GetTongSettings( ( data ) => {
-                if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                if( IsResponseCodeOk( data.code, data.msg ) ) {
                     onSucc?.Invoke( data.data );
                 } else {
                     onFail?.Invoke();
@@ -745,7 +744,7 @@ namespace Ixberex
                 return;
             }
             m_HttpHandler.BindTongInviter( DataClassHandler<CreditLocalData>.data.userId, inviterId, data => {
-                if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                if( IsResponseCodeOk( data.code, data.msg ) ) {
                     onSucc?.Invoke();
                 } else {
                     Log.e( "master bind failed" );
@@ -761,7 +760,7 @@ namespace Ixberex
             }
             m_HttpHandler.TongStarTransform( DataClassHandler<CreditLocalData>.data.userId,
                 ( data ) => {
-                    if( IsResponeseCodeOk( data.code, data.msg ) ) {
+                    if( IsResponseCodeOk( data.code, data.msg ) ) {
                         onSucc?.Invoke( data.data );
                     } else {
                         onFail?.Invoke( data.msg );

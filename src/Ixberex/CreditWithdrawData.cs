@@ -23,7 +23,7 @@ namespace Ixberex
 
         public bool needPhone;
 
-        private List<CreditHttpPortData.Get_Withdraw_Info.WithdrawRecord> m_LstRecords = new List<CreditHttpPortData.Get_Withdraw_Info.WithdrawRecord>();
+        private List<CreditHttpPortData.Get_Withdraw_Info.WithdrawRecord> m_DetailRecords = new List<CreditHttpPortData.Get_Withdraw_Info.WithdrawRecord>();
 
         public void InitAll()
         {
@@ -92,10 +92,10 @@ namespace Ixberex
             }
 
             lstRecords.Clear();
-            m_LstRecords.Clear();
+            m_DetailRecords.Clear();
             for (int i = 0; i < data.records.Count; i++)
             {
-                m_LstRecords.Add(data.records[i]);
+                m_DetailRecords.Add(data.records[i]);
                 lstRecords.Add(data.records[i].mission_id);
                 SetDataDirty();
             }
@@ -137,7 +137,7 @@ namespace Ixberex
 
         public void AddRecord(string missionId)
         {
-            // Only the id list grows; totals from m_LstRecords stay the same until the next
+            // Only the id list grows; totals from m_DetailRecords stay the same until the next
             // UpdateNetData.
             lstRecords.Add(missionId);
 
@@ -149,17 +149,17 @@ namespace Ixberex
         public List<CreditHttpPortData.Get_Withdraw_Info.WithdrawRecord> GetDetailRecords()
         {
             // Returns the internal list, not a copy.
-            return m_LstRecords;
+            return m_DetailRecords;
         }
 
         public double GetTotalRecordsVal()
         {
             double val = 0;
-            for (int i = 0; i < m_LstRecords.Count; i++)
+            for (int i = 0; i < m_DetailRecords.Count; i++)
             {
-                if (m_LstRecords[i].status == 100)
+                if (m_DetailRecords[i].status == 100)
                 {
-                    val += m_LstRecords[i].amount;
+                    val += m_DetailRecords[i].amount;
                 }
             }
 
@@ -168,10 +168,10 @@ namespace Ixberex
 
         public bool HasBigValueRecords()
         {
-            for (int i = 0; i < m_LstRecords.Count; i++)
+            for (int i = 0; i < m_DetailRecords.Count; i++)
             {
-                if (m_LstRecords[i].status == 100 &&
-                    m_LstRecords[i].amount > 10)
+                if (m_DetailRecords[i].status == 100 &&
+                    m_DetailRecords[i].amount > 10)
                 {
                     return true;
                 }

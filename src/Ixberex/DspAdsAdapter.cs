@@ -14,14 +14,14 @@ namespace Ixberex
         /// </summary>
         protected override bool DoAdapterInit(SDKConfig config, SDKAdapterConfig adapterConfig)
         {
-            DspAdsConfig drConfig = adapterConfig as DspAdsConfig;
-            if (drConfig == null)
+            DspAdsConfig dspConfig = adapterConfig as DspAdsConfig;
+            if (dspConfig == null)
             {
                 DspMob.Init("YOUR_DSP_APP_ID","YOUR_DSP_TOKEN","YOUR_PUB_NAME","https://onlineapi.rtb.rtblab.net/");
             }
             else
             {
-                DspMob.Init(drConfig.appid, drConfig.token, drConfig.pubName, drConfig.domian);
+                DspMob.Init(dspConfig.appid, dspConfig.token, dspConfig.pubName, dspConfig.domian);
             }
             
             return true;

@@ -7,17 +7,17 @@ namespace Ixberex
 {
     public class DspInterstitialHandler : AdFullScreenHandler
     {
-        private DspInterstitialAd _interatitailAd = null;
+        private DspInterstitialAd _interstitialAd = null;
 
         public override bool isAdReady
         {
             get
             {
-                if (_interatitailAd == null)
+                if (_interstitialAd == null)
                 {
                     return false;
                 }
-                return _interatitailAd.IsReady();
+                return _interstitialAd.IsReady();
             }
         }
 
@@ -28,7 +28,7 @@ namespace Ixberex
         protected override bool DoPreLoadAd()
         {
             CreateInterstitial();
-            _interatitailAd.Request();
+            _interstitialAd.Request();
             return true;
         }
 
@@ -36,21 +36,21 @@ namespace Ixberex
         /// After the first block the field is always null, so a new ad is always built and wired.
         /// </summary>
         private void CreateInterstitial() {
-            if (_interatitailAd != null) {
-                _interatitailAd.Destroy();
-                _interatitailAd = null;
+            if (_interstitialAd != null) {
+                _interstitialAd.Destroy();
+                _interstitialAd = null;
             }
-            if (_interatitailAd == null)
+            if (_interstitialAd == null)
             {
-                _interatitailAd = new DspInterstitialAd();
+                _interstitialAd = new DspInterstitialAd();
 
-                _interatitailAd.SetBidFloor(0.00f);
+                _interstitialAd.SetBidFloor(0.00f);
 
-                _interatitailAd.OnAdShown += OnAdShown;
-                _interatitailAd.OnAdClosed += OnAdClosed;
-                _interatitailAd.OnAdLoaded += OnAdLoaded;
-                _interatitailAd.OnAdClicked += OnAdClicked;
-                _interatitailAd.OnAdFailedToLoad += OnAdFailedToLoad;
+                _interstitialAd.OnAdShown += OnAdShown;
+                _interstitialAd.OnAdClosed += OnAdClosed;
+                _interstitialAd.OnAdLoaded += OnAdLoaded;
+                _interstitialAd.OnAdClicked += OnAdClicked;
+                _interstitialAd.OnAdFailedToLoad += OnAdFailedToLoad;
             }
         }
         void OnAdShown(System.Object sender, EventArgs e)
@@ -89,7 +89,7 @@ namespace Ixberex
         /// </summary>
         protected override bool DoShowAd()
         {
-            _interatitailAd?.Show();
+            _interstitialAd?.Show();
             return true;
         }
     }

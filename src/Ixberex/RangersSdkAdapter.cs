@@ -73,9 +73,9 @@ namespace Ixberex
 
         protected override bool DoAdapterInit(SDKConfig config, SDKAdapterConfig adapterConfig)
         {
-            RangersSdkConfig tuiaConfig = adapterConfig as RangersSdkConfig;
+            RangersSdkConfig rangersConfig = adapterConfig as RangersSdkConfig;
             androidClient = new RangersAndroidClient();
-            androidClient.InitConf(tuiaConfig.appId, tuiaConfig.appName, string.IsNullOrEmpty(tuiaConfig.channel) ? VelneDor.Api.DorneZoConfigUtil.GetChannel() : tuiaConfig.channel);
+            androidClient.InitConf(rangersConfig.appId, rangersConfig.appName, string.IsNullOrEmpty(rangersConfig.channel) ? VelneDor.Api.DorneZoConfigUtil.GetChannel() : rangersConfig.channel);
             return true;
         }
 
