@@ -56,7 +56,7 @@ namespace SydaTia.Game
         /// </summary>
         public static int count;
 
-        private AdMixViewView m_CuurrentView;
+        private AdMixViewView m_CurrentView;
        
         protected override void OnUIInit()
 		{
@@ -110,14 +110,14 @@ namespace SydaTia.Game
             // 12.
             if (IsGasTaken() && TSingleton<CreditRemoteConfMgr>.S.coinCtrHandler.ctrUpDuration > 0 && count % TSingleton<CreditRemoteConfMgr>.S.coinCtrHandler.ctrUpDuration == TSingleton<CreditRemoteConfMgr>.S.coinCtrHandler.ctrUpStart)
             {
-                m_CuurrentView = m_AdViewFake;
+                m_CurrentView = m_AdViewFake;
                 // The negated anchored y of the view is passed as the top offset.
                 height = (int)(m_AdViewFake.GetComponent<RectTransform>().anchoredPosition.y * -1);
                 m_AdViewFake.ShowAd(0, height, VelneDor.Api.AdPosition.Top);
             }
             else
             {
-                m_CuurrentView = m_AdView;
+                m_CurrentView = m_AdView;
                 height = (int)(m_AdView.GetComponent<RectTransform>().anchoredPosition.y * -1);
                 m_AdView.ShowAd(0, height, VelneDor.Api.AdPosition.Top);
             }
@@ -290,10 +290,10 @@ namespace SydaTia.Game
         {
             HideSelfWithAnim();
 
-            if (m_CuurrentView != null)
+            if (m_CurrentView != null)
             {
-                m_CuurrentView.HideAd();
-                if (m_CuurrentView == m_AdViewFake)
+                m_CurrentView.HideAd();
+                if (m_CurrentView == m_AdViewFake)
                 {
                     return;
                 }
@@ -304,9 +304,9 @@ namespace SydaTia.Game
 
         private void OnClickDouble()
         {
-            if (m_CuurrentView != null)
+            if (m_CurrentView != null)
             {
-                m_CuurrentView.HideAd();
+                m_CurrentView.HideAd();
             }
   
             // The piece types (phone, TV and coin bag) use the double-valued holder and callback.
@@ -450,9 +450,9 @@ namespace SydaTia.Game
         /// </summary>
         private void HideMixAds()
         {
-            if (m_CuurrentView != null)
+            if (m_CurrentView != null)
             {
-                m_CuurrentView.HideAd();
+                m_CurrentView.HideAd();
             }
             if (m_AdView != null)
             {

@@ -17,7 +17,7 @@ namespace SydaTia.Game
         [SerializeField] private Button m_GetBtn;
         [SerializeField] private Text m_ButtonTxt;
 
-        CreditJPTaskData M_JPdata;
+        CreditJPTaskData m_JPData;
 
         private AbstractPanel m_Panel;
         void Awake()
@@ -26,17 +26,17 @@ namespace SydaTia.Game
         }
         private void OnGetBtnClick()
         {
-            if(M_JPdata.MConf.limitType == 1)
+            if(m_JPData.MConf.limitType == 1)
             {
                 
                 if (CustomExtensions.IsAdReady("Reward0"))
                 {
                     // The callback's bool is ignored, so the task trigger and reward request run
                     // whenever the callback fires.
-                    CustomExtensions.PlayAd("ActDaily", (bool bo) =>
+                    CustomExtensions.PlayAd("ActDaily", (bool success) =>
                     {
                         TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditTaskTrigger, CreditTaskType.CheckActAdShow);
-                        M_JPdata.RequestReward();
+                        m_JPData.RequestReward();
                     }, "Reward0", "MainReward");
                 }
                 else
@@ -46,7 +46,7 @@ namespace SydaTia.Game
             }
             else
             {
-                M_JPdata.RequestReward();
+                m_JPData.RequestReward();
             } 
             // Runs at once, before the ad callback, so it shows the state from before the request.
             UpdateUI();
@@ -54,12 +54,12 @@ namespace SydaTia.Game
         public void InitData(int taskid, AbstractPanel panel)
         {
             m_Panel = panel;
-            M_JPdata = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[taskid];
-			RegisterInterstEvent();
+            m_JPData = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[taskid];
+			RegisterInterestEvent();
             UpdateUI();
         }
 
-        void RegisterInterstEvent()
+        void RegisterInterestEvent()
 		{
             // Registered through the panel, so these handlers follow the panel's event lifetime
             // rather than this row's.
@@ -78,10 +78,10 @@ namespace SydaTia.Game
                 if (!portId.Equals(DataClassHandler<CreditJackpotData>.data.m_ADTask.portId))
                     return;
 
-                if(M_JPdata.portId == DataClassHandler<CreditJackpotData>.data.m_ADTask.portId)
+                if(m_JPData.portId == DataClassHandler<CreditJackpotData>.data.m_ADTask.portId)
                 {
-                    M_JPdata.GetReward();
-                    TSingleton<FloatMessage>.S.ShowMsg("获得" + M_JPdata.m_title);
+                    m_JPData.GetReward();
+                    TSingleton<FloatMessage>.S.ShowMsg("获得" + m_JPData.m_title);
                 }
             }
         }
@@ -96,17 +96,17 @@ namespace SydaTia.Game
             if (param != null && param.Length > 0)
             {
 				string portId = param[0].ToString();
-				if (portId != M_JPdata.portId)//只触发自己的端口id
+				if (portId != m_JPData.portId)//只触发自己的端口id
 					return;
 
-                M_JPdata.GetReward();
-				TSingleton<FloatMessage>.S.ShowMsg("获得"+M_JPdata.m_title);
+                m_JPData.GetReward();
+				TSingleton<FloatMessage>.S.ShowMsg("获得"+m_JPData.m_title);
 
                 // After a claim the row advances to the next task id, at most 36. The finished
                 // task's data keeps its own id.
-                if (M_JPdata.m_Taskid < 36)//更新下一个数据
+                if (m_JPData.m_Taskid < 36)//更新下一个数据
                 {
-                    M_JPdata = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[M_JPdata.m_Taskid + 1];
+                    m_JPData = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[m_JPData.m_Taskid + 1];
                     UpdateUI();
                 }
                 UpdateUI();
@@ -114,26 +114,26 @@ namespace SydaTia.Game
         }
         void UpdateUI()
         {
-			m_TitleTxt.text = M_JPdata.m_title;
-            m_LimitTxt.text = M_JPdata.m_Des;
+			m_TitleTxt.text = m_JPData.m_title;
+            m_LimitTxt.text = m_JPData.m_Des;
             m_GetBtn.interactable = GetBtnState();
-            if (M_JPdata.MConf.limitType == 0)
+            if (m_JPData.MConf.limitType == 0)
             {
-                m_ButtonTxt.text = M_JPdata.rewarded ? "已领取" : "领取";
+                m_ButtonTxt.text = m_JPData.rewarded ? "已领取" : "领取";
             }
-            else if(M_JPdata.MConf.limitType == 1)//钥匙
+            else if(m_JPData.MConf.limitType == 1)//钥匙
             {
                 UpdateADUI();
             }
             else
 			{
-                m_ButtonTxt.text = M_JPdata.rewarded ? "已领取" : "领取";
+                m_ButtonTxt.text = m_JPData.rewarded ? "已领取" : "领取";
             }
             
         }
         public bool GetBtnState()
         {
-            return M_JPdata.completed && !M_JPdata.rewarded;//完成并且没领取
+            return m_JPData.completed && !m_JPData.rewarded;//完成并且没领取
         }
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace SydaTia.Game
 		/// </summary>
 		private void Update()
 		{
-            if (M_JPdata.MConf.limitType == 1)
+            if (m_JPData.MConf.limitType == 1)
             {
                 UpdateADUI();
             }
@@ -149,12 +149,12 @@ namespace SydaTia.Game
 		public void UpdateADUI()
         {
             //领取广告奖励次数
-            if (M_JPdata.hasChance)
+            if (m_JPData.hasChance)
             {
                 m_GetBtn.interactable = GetBtnState();
-                if (M_JPdata.completed)
+                if (m_JPData.completed)
                 {
-                    if (!M_JPdata.rewarded)
+                    if (!m_JPData.rewarded)
                     {
                         m_ButtonTxt.text = "领取";
                     }
@@ -167,14 +167,14 @@ namespace SydaTia.Game
                 {
                     // While the task is unfinished, m_CanContiune makes the button clickable even
                     // though GetBtnState returns false.
-                    if (M_JPdata.handler.m_CanContiune)
+                    if (m_JPData.handler.m_CanContiune)
                     {
                         m_ButtonTxt.text = "领取";
                         m_GetBtn.interactable = true;
                     }
                     else
                     {
-                        m_ButtonTxt.text = M_JPdata.handler.GetRemainTimeStr();
+                        m_ButtonTxt.text = m_JPData.handler.GetRemainTimeStr();
                     }
                 }
             }

@@ -29,7 +29,7 @@ namespace SydaTia.Game
                     return;
 
                 dailyLevelRedpackCount = result.data.count;
-                TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(1, dailyLevelRedpackCount);
+                TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(FloatBXNAdHandler.signTaskId, dailyLevelRedpackCount);
                 TSingleton<EventSystem>.S.Register((int)EventID.OnSignSceneLoaded, HandleEvent);
             });
         }
@@ -37,7 +37,7 @@ namespace SydaTia.Game
         private void HandleEvent(int id, params object[] args)
         {
             Log.i("sign event");
-            TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(1, dailyLevelRedpackCount);
+            TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(FloatBXNAdHandler.signTaskId, dailyLevelRedpackCount);
         }
 
         public void  SetSignState(MissionInfo info)
@@ -48,7 +48,7 @@ namespace SydaTia.Game
             
             Log.i("sign state :" + m_SignMissionInfo.GetStatus() + "-need:" + m_SignMissionInfo.GetGap());
 
-            if (m_SignMissionInfo.GetStatus() == 1)//可领取
+            if (m_SignMissionInfo.GetStatus() == OXSignMgr.signDailyFinishState)//可领取
             {
                 TSingleton<FloatBXMgr>.S.ShowSignDialogScene();
             }
@@ -59,13 +59,13 @@ namespace SydaTia.Game
             dailyLevelRedpackCount += delta;
             if (m_SignMissionInfo == null)
             {
-                TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(1, dailyLevelRedpackCount);
+                TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(FloatBXNAdHandler.signTaskId, dailyLevelRedpackCount);
             }
             else
             {
-                if (m_SignMissionInfo.GetStatus() < 1)
+                if (m_SignMissionInfo.GetStatus() < OXSignMgr.signDailyFinishState)
                 {
-                    TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(1, dailyLevelRedpackCount);
+                    TSingleton<FloatBXMgr>.S.FetchActivityMissionStatus(FloatBXNAdHandler.signTaskId, dailyLevelRedpackCount);
                 }
             }
             

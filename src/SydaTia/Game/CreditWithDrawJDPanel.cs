@@ -223,7 +223,7 @@ namespace SydaTia.Game
             m_NormalDrawToggle.onValueChanged.AddListener((isOn) =>
             {
                 m_NormalDrawIson = isOn;
-                SetNormallDraw(isOn);
+                SetNormalDraw(isOn);
             });
 
             m_DownLoadBtn.onClick.AddListener(() =>
@@ -346,8 +346,7 @@ namespace SydaTia.Game
                 else
                 {
                     m_WXHeadImg.imageUrl = DataClassHandler<CreditLocalData>.data.headImgurl;
-                    string nickName = DataClassHandler<CreditLocalData>.data.nickname;
-                    m_BindInfoText.text = nickName;
+                    m_BindInfoText.text = DataClassHandler<CreditLocalData>.data.nickname;
                     m_BindBtnText.text = "已绑定";
                 }
 
@@ -358,7 +357,7 @@ namespace SydaTia.Game
                     m_NormalDrawToggle.isOn = true;
                     m_NormalDrawIson = true;
                     m_SmallDrawIson = false;
-                    SetNormallDraw(true);
+                    SetNormalDraw(true);
                     return;
                 }
 
@@ -366,7 +365,7 @@ namespace SydaTia.Game
                 {
                     m_NormalDrawIson = true;
                     m_SmallDrawIson = false;
-                    SetNormallDraw(true);
+                    SetNormalDraw(true);
                 }
                 else
                 {
@@ -390,8 +389,7 @@ namespace SydaTia.Game
                 else
                 {
                     m_WXHeadImg.imageUrl = DataClassHandler<CreditLocalData>.data.headImgurl;
-                    string nickName = DataClassHandler<CreditLocalData>.data.nickname;
-                    m_BindInfoText.text = nickName;
+                    m_BindInfoText.text = DataClassHandler<CreditLocalData>.data.nickname;
                     m_BindBtnText.text = "已绑定";
                 }
             }
@@ -679,7 +677,7 @@ namespace SydaTia.Game
                 m_Headers["Content-Encoding"] = "gzip";
             }
 
-            var helper = new RequestHelper
+            return new RequestHelper
             {
                 Uri = url + string.Format("p={0}&b={1}",phoneMd5,Application.identifier),
                 Method = "GET",
@@ -689,7 +687,6 @@ namespace SydaTia.Game
                 ContentType = "application/json",
                 Headers = m_Headers
             };
-            return helper;
         }
         
         /// <summary>
@@ -726,7 +723,7 @@ namespace SydaTia.Game
 
         #region 小额提现
 
-        private void SetNormallDraw(bool isOn)
+        private void SetNormalDraw(bool isOn)
         {
             m_NormalDrawObj.SetActive(isOn);
             if (isOn)

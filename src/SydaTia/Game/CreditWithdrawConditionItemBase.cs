@@ -48,7 +48,7 @@ namespace SydaTia.Game
             // countdown would leave it true and block the next one.
             StopAllCoroutines();
             //进度球需要刷新
-            m_IsCountting = false;
+            m_IsCounting = false;
             // A null item hides the row. IsConditionItem and MissionComplete then return false.
             if (m_CurrentItem == null)
             {
@@ -305,7 +305,7 @@ namespace SydaTia.Game
                     m_ReadyImg.enabled = false;
                     // Guard so repeated events during a cooldown don't start parallel countdowns
                     // writing to the same text.
-                    if (!m_IsCountting)
+                    if (!m_IsCounting)
                     {
                         StartCoroutine(CountDown());
                     }
@@ -336,7 +336,7 @@ namespace SydaTia.Game
             }
         }
 
-        private bool m_IsCountting = false;
+        private bool m_IsCounting = false;
 
         /// <summary>
         /// Ticks once a second until GetConditionValue seconds have passed since the last watch.
@@ -345,7 +345,7 @@ namespace SydaTia.Game
         /// </summary>
         private IEnumerator CountDown()
         {
-            m_IsCountting = true;
+            m_IsCounting = true;
             var cd = DataClassHandler<CreditLocalData>.data.creditAdRewardData.GetConditionValue();//转成s
             while (true)
             {
@@ -367,7 +367,7 @@ namespace SydaTia.Game
             m_FinishText.text = "去观看";
             m_FinishImage.color = new Color32(255, 161, 16, 255);
             m_ReadyImg.enabled = true;
-            m_IsCountting = false;
+            m_IsCounting = false;
         }
 
         private void TryToWatchAd()

@@ -113,14 +113,13 @@ namespace SydaTia.Game
 
         private void HandleEvent(int id, params object[] param)
         {
-            if (id == 4000001)
+            if (id == (int)CreditEventID.OnCreditPtUpdate)
             {
                 RefreshMoneyText();
                 return;
             }
 
-            EventID eventID = (EventID)id;
-            switch (eventID)
+            switch ((EventID)id)
             {
                 case EventID.OnAddCubeModeScore:
                     RefreshScoreText();
@@ -190,15 +189,13 @@ namespace SydaTia.Game
 
         void RefreshMoneyText()
         {
-            string money = CreditLocalData.data.strPt;
             // The balance is stored in hundredths: strPt "1250" is shown as 12.5 with the currency
             // suffix. float.Parse uses the current culture and throws if strPt is not numeric.
-            m_MoneyText.text = (float.Parse(money) / 100).ToString() + "元";
+            m_MoneyText.text = (float.Parse(CreditLocalData.data.strPt) / 100).ToString() + "元";
         }
         void RefreshLevelText()
         {
-            int curLevel = GameDataMgr.S.GetCubeModeData().level;
-            this.m_LevelText.text = "lv:" + curLevel;
+            this.m_LevelText.text = "lv:" + GameDataMgr.S.GetCubeModeData().level;
         }
     }
 }

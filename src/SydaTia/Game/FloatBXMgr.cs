@@ -225,7 +225,7 @@ namespace SydaTia.Game
             Log.i("send click water");
             if (FruitOpen())
             {
-                m_Handler.SubmitActivityMission(3);
+                m_Handler.SubmitActivityMission(FloatBXNAdHandler.taskSubmitId);
             }
 
             if (m_Handler != null && m_Handler.FirstGetWater())

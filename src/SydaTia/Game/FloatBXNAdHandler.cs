@@ -30,14 +30,14 @@ namespace SydaTia.Game
         private DialogScene m_CclDialogScene;
         private FloatScene m_SignFloatScene;
         private DialogScene m_SignDialogScene;
-        private NativeScene m_SignNativeSignScene;
+        private NativeScene m_SignNativeScene;
         private FloatScene m_OrchardFloatScene;
         private NativeScene m_OrchardNativeScene;
 
         private FloatScene m_ProgressRedFloatScene;
         private DialogScene m_ProgressRedDialogScene;
-        private bool m_FloatSceneLoaded = false;
-        private bool m_DialogSceneLoaded = false;
+        private bool m_CclFloatSceneLoaded = false;
+        private bool m_CclDialogSceneLoaded = false;
         private bool m_SignFloatSceneLoaded = false;
         private bool m_SignDialogSceneLoaded = false;
         private bool m_SignNativeSceneLoaded = false;
@@ -166,7 +166,7 @@ namespace SydaTia.Game
             m_CclFloatScene.SetSize(80, 80);
             m_CclFloatScene.OnLoaded += (sender, args) =>
             {
-                m_FloatSceneLoaded = true;
+                m_CclFloatSceneLoaded = true;
                 Log.i("ccl_FloatScene Loaded");
                 ShowCclAd();
             };
@@ -197,7 +197,7 @@ namespace SydaTia.Game
             m_CclDialogScene = new DialogScene(cclDialogSceneId);
             m_CclDialogScene.OnLoaded += (sender, args) =>
             {
-                m_DialogSceneLoaded = true;
+                m_CclDialogSceneLoaded = true;
                 Log.i("ccl DialogScene Loaded");
             };
             m_CclDialogScene.OnShown += (sender, args) =>
@@ -234,7 +234,7 @@ namespace SydaTia.Game
 
         private void ShowCclDialogScene()
         {
-            if (!m_DialogSceneLoaded)
+            if (!m_CclDialogSceneLoaded)
             {
                 return;
             }
@@ -261,7 +261,7 @@ namespace SydaTia.Game
 
         public void ShowCclAd()
         {
-            if (!m_FloatSceneLoaded)
+            if (!m_CclFloatSceneLoaded)
             {
                 return;
             }
@@ -272,7 +272,7 @@ namespace SydaTia.Game
 
         public void HideCclAd()
         {
-            if (!m_FloatSceneLoaded)
+            if (!m_CclFloatSceneLoaded)
             {
                 return;
             }
@@ -576,42 +576,42 @@ namespace SydaTia.Game
 
         private void InitNativeSignScene()
         {
-            m_SignNativeSignScene = new NativeScene(nativeSignSceneId);
-            m_SignNativeSignScene.OnLoaded += (sender, args) =>
+            m_SignNativeScene = new NativeScene(nativeSignSceneId);
+            m_SignNativeScene.OnLoaded += (sender, args) =>
             {
                 m_SignNativeSceneLoaded = true;
-                Log.i("sign NativeScene Loaded, NativeInfo: " + m_SignNativeSignScene.GetNativeInfo());
-                m_SignNativeSignScene.ReportShown();
+                Log.i("sign NativeScene Loaded, NativeInfo: " + m_SignNativeScene.GetNativeInfo());
+                m_SignNativeScene.ReportShown();
             };
-            m_SignNativeSignScene.OnShown += (sender, args) =>
+            m_SignNativeScene.OnShown += (sender, args) =>
             {
                 Log.i("sign NativeScene Shown");
             };
-            m_SignNativeSignScene.OnClicked += (sender, args) =>
+            m_SignNativeScene.OnClicked += (sender, args) =>
             {
                 Log.i("sign NativeScene Clicked");
             };
-            m_SignNativeSignScene.OnClosed += (sender, args) =>
+            m_SignNativeScene.OnClosed += (sender, args) =>
             {
                 Log.i("sign NativeScene Closed");
             };
-            m_SignNativeSignScene.OnFailedToLoad += (sender, args) =>
+            m_SignNativeScene.OnFailedToLoad += (sender, args) =>
             {
                 Log.i("sign NativeScene FailedToLoad" + args.RichOXError);
             };
-            m_SignNativeSignScene.OnRenderSuccess += (sender, args) =>
+            m_SignNativeScene.OnRenderSuccess += (sender, args) =>
             {
                 Log.i("sign NativeScene OnRenderSuccess");
             };
-            m_SignNativeSignScene.OnFailedToRender += (sender, args) =>
+            m_SignNativeScene.OnFailedToRender += (sender, args) =>
             {
                 Log.i("sign NativeScene OnFailedToRender" + args.RichOXError);
             };
-            m_SignNativeSignScene.OnUpdate += (sender, args) =>
+            m_SignNativeScene.OnUpdate += (sender, args) =>
             {
-                Log.i("sign NativeScene Update, NativeInfo: " + m_SignNativeSignScene.GetNativeInfo());
+                Log.i("sign NativeScene Update, NativeInfo: " + m_SignNativeScene.GetNativeInfo());
             };
-            m_SignNativeSignScene.Load();
+            m_SignNativeScene.Load();
         }
 
         public void FetchActivityMissionStatus(int taskId, int count)
@@ -630,7 +630,7 @@ namespace SydaTia.Game
             Log.i("sign_click");
             if (m_SignNativeSceneLoaded)
             {
-                m_SignNativeSignScene?.HandleClick();
+                m_SignNativeScene?.HandleClick();
             }
         }
 

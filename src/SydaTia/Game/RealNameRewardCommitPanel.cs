@@ -11,7 +11,7 @@ namespace SydaTia.Game
         [SerializeField] private Text m_WechatNameText;
         [SerializeField] private Button m_WechatBindBtn;
         [SerializeField] private Button m_GetRewardBtn;
-        [SerializeField] private Button m_CancleBtn;
+        [SerializeField] private Button m_CancelBtn;
 
         private Action m_BindAction;
         protected override void OnUIInit()
@@ -24,7 +24,7 @@ namespace SydaTia.Game
             m_GetRewardBtn.onClick.AddListener(() => {
                 TryToGetReward();
             });
-            m_CancleBtn.onClick.AddListener(() => {
+            m_CancelBtn.onClick.AddListener(() => {
                 CloseSelfPanel();
             });
         }

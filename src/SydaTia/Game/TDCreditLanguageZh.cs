@@ -28,13 +28,13 @@ namespace SydaTia.Game
 			}
 		}
 
-		public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+		public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
 		{
 			int field;
 
 			while (-1 != (field = dataR.MoreFieldOnRow()))
 			{
-				switch (filedIndex[field])
+				switch (fieldIndex[field])
 				{
 						case 0:
 							m_Id = dataR.ReadString();
@@ -49,10 +49,10 @@ namespace SydaTia.Game
 
 		public static Dictionary<string, int> GetFieldHeadIndex()
 		{
-			Dictionary<string, int> _indexs = new Dictionary<string, int>(2);
-			_indexs.Add("Id", 0);
-			_indexs.Add("Value", 1);
-			return _indexs;
+			Dictionary<string, int> indexes = new Dictionary<string, int>(2);
+			indexes.Add("Id", 0);
+			indexes.Add("Value", 1);
+			return indexes;
 		}
 
 	}

@@ -71,7 +71,7 @@ namespace SydaTia.Game
 		{
 			if (m_DataCache.ContainsKey(key))
 			{
-				return m_DataCache[key] as TDCreditLanguageZh;
+				return m_DataCache[key];
 			}
 			Log.w(string.Format("Can't find key {0} in TDCreditLanguageZh", key));
 			return null;
