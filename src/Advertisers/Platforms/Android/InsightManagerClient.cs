@@ -12,7 +12,7 @@ namespace Advertisers.Platforms.Android {
         private AndroidJavaObject mContext;
         private AndroidJavaClass mInsightManagerClass;
 
-        private bool hasRegist = false;
+        private bool hasRegistered = false;
         private ArrayList mDorneZoTrackerList = new ArrayList();
         public InsightManagerClient () : base("com.dornezo.ads.core.api.tracker.TrackerListener") {
             mInsightManagerClass = new AndroidJavaClass("com.fodlab.insight.InsightManager");
@@ -38,9 +38,9 @@ namespace Advertisers.Platforms.Android {
         public void registerTrackListener(TrackListener listener) {
             Debug.Log("registerTrackListener----");
             mDorneZoTrackerList.Add(listener);
-            if (!hasRegist) {
+            if (!hasRegistered) {
                 mInsightManager.Call("registerTrackListener", this);
-                hasRegist = true;
+                hasRegistered = true;
             }
         }
 

@@ -266,8 +266,7 @@ namespace VelneDor.Platforms.iOS
         private static bool LineItemFilterCallback(IntPtr bannerClient, IntPtr lineItem)
         {
             BannerClient client = IntPtrToBannerClient(bannerClient);
-            var li = new LineItemClient(lineItem);
-            return client.mLineItemFilter.Accept(new LineItem(li));
+            return client.mLineItemFilter.Accept(new LineItem(new LineItemClient(lineItem)));
         }
 
         /// <summary>

@@ -480,8 +480,7 @@ namespace VelneDor.Platforms.iOS
         /// </summary>
         private static DorneZoTrackerClient IntPtrToDorneZoTrackerClient(IntPtr trackerClient)
         {
-            var trackerTarget = ((GCHandle)trackerClient).Target;
-            return trackerTarget as DorneZoTrackerClient;
+            return ((GCHandle)trackerClient).Target as DorneZoTrackerClient;
         }
     }
 }

@@ -372,7 +372,7 @@ internal class Externs
 		RewardedVideoClient.TXADRewardVideoDidOpenCallback didOpenCallback,
 		RewardedVideoClient.TXADRewardVideoWillLeaveApplicationCallback willLeaveAppCallback,
 		RewardedVideoClient.TXADRewardVideoDidCloseCallback didCloseCallback,
-		RewardedVideoClient.TXADRewardVideoDidFailToReceiveAdWithErrorCallback adFailToReeciveCallback,
+		RewardedVideoClient.TXADRewardVideoDidFailToReceiveAdWithErrorCallback adFailToReceiveCallback,
 		RewardedVideoClient.TXADRewardVideoDidStartCallback didStartCallback,
 		RewardedVideoClient.TXADRewardVideoDidCompleteCallback didCompleteCallback,
 		RewardedVideoClient.TXADRewardVideoDidRewardCallback didRewardCallback,
@@ -679,10 +679,10 @@ internal class Externs
 
 
 	/// <summary>
-	/// The handle is a segment created by TXADCreateSegment, despite the parameter's name.
+	/// The handle is a segment created by TXADCreateSegment.
 	/// </summary>
 	[DllImport("__Internal")]
-	internal static extern void TXADSetSegmentChannel(IntPtr networkConfigs, string channel);
+	internal static extern void TXADSetSegmentChannel(IntPtr segment, string channel);
 
 
 	/// <summary>

@@ -9,12 +9,12 @@ namespace VelneDor.Platforms.iOS
     public class RewardItemClient : IRewardItemClient
     {
         private readonly string mRewardType;
-        private readonly int mAdmount;
+        private readonly int mAmount;
 
-        public RewardItemClient(string rewardType, int adMount)
+        public RewardItemClient(string rewardType, int amount)
         {
             mRewardType = rewardType;
-            mAdmount = adMount;
+            mAmount = amount;
         }
 
         public string GetRewardType()
@@ -24,7 +24,7 @@ namespace VelneDor.Platforms.iOS
 
         public int GetAmount()
         {
-            return mAdmount;
+            return mAmount;
         }
     }
 }
