@@ -58,9 +58,9 @@ namespace Ixberex
             Post("GetUserInfo", cb, null, "user_id", userId);
         }
 
-        public void RequstUserRanking(int count, Action<User_Ranking.DataReceive> cb, int needSNS, string condition)
+        public void RequestUserRanking(int count, Action<User_Ranking.DataReceive> cb, int needSNS, string condition)
         {
-            Post("RequstUserRanking", cb, null, "count", count, "need_sns", needSNS, "condition", condition);
+            Post("RequestUserRanking", cb, null, "count", count, "need_sns", needSNS, "condition", condition);
         }
 
         public void RequestUserCancel(string userId, Action<CommonDataReceive> cb)
@@ -83,9 +83,9 @@ namespace Ixberex
             Post("GetUserBasicInfo", cb, null, "target_ids", targetIds);
         }
 
-        public void GetMissioninfo(string userId, Action<Get_Mission_Info.DataReceive> cb)
+        public void GetMissionInfo(string userId, Action<Get_Mission_Info.DataReceive> cb)
         {
-            Post("GetMissioninfo", cb, null, "user_id", userId);
+            Post("GetMissionInfo", cb, null, "user_id", userId);
         }
 
         public void CashMissionSubmit(string userId, string missionId, Action<Mission_Submit.DataReceive> cb, double bonus, double cost, float multiple)

@@ -178,7 +178,7 @@ namespace Ixberex
         public int GetTarget(string missionId)
         {
             TDConditionTable active = TDConditionTable.GetActiveCondition();
-            return active.GetTarget(active.GetIndexByMissinoId(missionId));
+            return active.GetTarget(active.GetIndexByMissionId(missionId));
         }
 
         public int GetConditionValueNow()

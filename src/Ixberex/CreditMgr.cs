@@ -469,7 +469,7 @@ namespace Ixberex
         /// Each call replaces every scheduled notification. Null returns without clearing, while an
         /// empty array clears them and schedules none.
         /// </summary>
-        public void RegisterNotificate(params int[] hours)
+        public void RegisterNotifications(params int[] hours)
         {
             if (hours == null)
             {

@@ -220,7 +220,7 @@ namespace Ixberex
         public void RequestUserRanking( int count, Action<User_Ranking.DataReceive> handler, bool needSNS = false, string condition = "coin" ) {
             // The bool is sent as 1 or 0. No userId is needed, and the handler receives the raw
             // response without a code check.
-            m_HttpHandler.RequstUserRanking( count, handler, needSNS ? 1 : 0, condition );
+            m_HttpHandler.RequestUserRanking( count, handler, needSNS ? 1 : 0, condition );
         }
 
         void HandleUserData( UserDataReceive data ) {
@@ -304,7 +304,7 @@ namespace Ixberex
             if( string.IsNullOrEmpty( DataClassHandler<CreditLocalData>.data.userId ) ) {
                 return;
             }
-            m_HttpHandler.GetMissioninfo( DataClassHandler<CreditLocalData>.data.userId, UpdateMissions );
+            m_HttpHandler.GetMissionInfo( DataClassHandler<CreditLocalData>.data.userId, UpdateMissions );
         }
 
         public void CashMissionSubmit( string missionId, Action<Mission_Submit.DataReceive> callback = null, double bonus = 0, double cost = 0, float multiple = 1, bool showDouble = false ) {
@@ -375,7 +375,7 @@ namespace Ixberex
             }, bonus, cost, multiple );
         }
 
-        public void MissionSubmitMultple( string missionId, string recordId, int multiple = 2 ) {
+        public void MissionSubmitMultiple( string missionId, string recordId, int multiple = 2 ) {
             // Missing userId, missionId or recordId drops the request silently.
             if( string.IsNullOrEmpty( DataClassHandler<CreditLocalData>.data.userId ) || string.IsNullOrEmpty( missionId ) || string.IsNullOrEmpty( recordId ) ) {
                 return;
@@ -384,7 +384,7 @@ namespace Ixberex
             m_HttpHandler.MissionSubmitMultiple( DataClassHandler<CreditLocalData>.data.userId, missionId, recordId, HandleMissionRewardMultiple, multiple );
         }
 
-        public void MissionSubmitMultple( string missionId, string recordId, Action<Mission_Submit_Multi.SubData> callback, int multiple = 2 ) {
+        public void MissionSubmitMultiple( string missionId, string recordId, Action<Mission_Submit_Multi.SubData> callback, int multiple = 2 ) {
             if( string.IsNullOrEmpty( DataClassHandler<CreditLocalData>.data.userId ) || string.IsNullOrEmpty( missionId ) || string.IsNullOrEmpty( recordId ) ) {
                 return;
             }

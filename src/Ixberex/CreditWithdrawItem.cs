@@ -22,7 +22,7 @@ namespace Ixberex
         public int withdrawFrequency;
         // Left withdrawals: 0 = the once-only amount is taken, below 0 = no limit.
         public int withdrawLeftCount = -1;
-        public bool canWihtdraw;
+        public bool canWithdraw;
 
         public abstract void Refresh();
     }
@@ -51,7 +51,7 @@ namespace Ixberex
             withdrawLeftCount = m_Item.limit > 0 ? Math.Max(0, m_Item.limit - localData.withdrawData.GetMissionWithDrawCount(m_Item.missionId)) : -1;
             int inviteNeed = TSingleton<CreditRemoteConfMgr>.S.invitationHandler.inviteCountNeed;
             bool invited = inviteNeed <= 0 || TSingleton<CreditTongMgr>.S.tongInfo.tong.verified_student_count >= inviteNeed;
-            canWihtdraw = withdrawLeftCount != 0 && localData.GetCoins() >= withdrawNeed && invited;
+            canWithdraw = withdrawLeftCount != 0 && localData.GetCoins() >= withdrawNeed && invited;
         }
     }
 
@@ -71,7 +71,7 @@ namespace Ixberex
 
         public override void Refresh()
         {
-            canWihtdraw = TSingleton<RichOXMgr>.S.GetAssetCount(RichOXMgr.ingotAsset) >= withdrawNeed;
+            canWithdraw = TSingleton<RichOXMgr>.S.GetAssetCount(RichOXMgr.ingotAsset) >= withdrawNeed;
         }
     }
 

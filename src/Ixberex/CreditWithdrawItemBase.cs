@@ -109,7 +109,7 @@ namespace Ixberex
 
             if (activeConditionTable.CheckHasMissionId(data.missionId))
             {
-                int tableItemIndex = activeConditionTable.GetIndexByMissinoId(data.missionId);
+                int tableItemIndex = activeConditionTable.GetIndexByMissionId(data.missionId);
                 string needAmount = activeConditionTable.GetTarget(tableItemIndex).ToString();
                 // itemTitle is the format string, with the condition's target amount at {0}.
                 m_TitleText.text = string.Format(activeConditionTable.itemTitle, needAmount);

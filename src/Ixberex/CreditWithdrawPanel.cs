@@ -165,7 +165,7 @@ namespace Ixberex
 
             // Cash value is the 元宝 count divided by the exchange rate. For example, 3000 at a rate
             // of 10000 gives 0.3, shown as "约0.3元".
-            var rmb = TSingleton<RichOXMgr>.S.GetAssetCount("元宝") / TSingleton<RichOXMgr>.S.GetExchageRate("元宝");
+            var rmb = TSingleton<RichOXMgr>.S.GetAssetCount("元宝") / TSingleton<RichOXMgr>.S.GetExchangeRate("元宝");
 
             m_RoxMoneyText.text = string.Format("约{0:0.##}元", rmb);
         }
@@ -409,7 +409,7 @@ namespace Ixberex
 
             // With no chat id stored, this tap only starts binding, and a successful login (code
             // 1) sends the bind request. The withdrawal itself waits for another tap.
-            if (m_SelectedItem.data.canWihtdraw)
+            if (m_SelectedItem.data.canWithdraw)
             {
                 //判断是否绑定微信,没有则先绑定
                 if (string.IsNullOrEmpty(DataClassHandler<CreditLocalData>.data.wechatId))

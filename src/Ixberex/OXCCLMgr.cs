@@ -28,7 +28,7 @@ namespace Ixberex
         }
 
         // 检查情感化场景是否展示
-        public void CheckDailogSceneShow(bool canshow) {
+        public void CheckDialogSceneShow(bool canshow) {
 
             // -1, which is also the default when unset, means not shown yet. The dialog shows at
             // most once until ResetDailyData.

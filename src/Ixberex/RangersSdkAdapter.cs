@@ -26,7 +26,7 @@ namespace Ixberex
         public void LevelBegin(string levelID)
         {
         }
-        public void LevelComplate(string levelID)
+        public void LevelComplete(string levelID)
         {
         }
 

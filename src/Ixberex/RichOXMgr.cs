@@ -78,7 +78,7 @@ namespace Ixberex
             return count;
         }
 
-        public double GetExchageRate(string asset)
+        public double GetExchangeRate(string asset)
         {
             return asset == ingotAsset ? ingotRate : 1;
         }

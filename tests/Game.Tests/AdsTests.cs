@@ -144,16 +144,16 @@ namespace Game.Tests
             List<string> shown = WatchShownScenes();
             FloatBXMgr bx = OpenFloatBX(CustomExtensions.GetSDKChannel());
             CreditLocalData.data.SetPtCount(1000);
-            bx.CheckDailogSceneShow();
+            bx.CheckDialogSceneShow();
             bx.ResetDailyData();
             CreditLocalData.data.SetPtCount(999);
-            bx.CheckDailogSceneShow();
+            bx.CheckDialogSceneShow();
             CreditLocalData.data.SetPtCount(1000);
-            bx.CheckDailogSceneShow();
-            bx.CheckDailogSceneShow();
+            bx.CheckDialogSceneShow();
+            bx.CheckDialogSceneShow();
             Assert.Single(shown.FindAll(id => id == FloatBXNAdHandler.cclDialogSceneId));
             bx.ResetDailyData();
-            bx.CheckDailogSceneShow();
+            bx.CheckDialogSceneShow();
             Assert.Equal(2, shown.FindAll(id => id == FloatBXNAdHandler.cclDialogSceneId).Count);
         }
 

@@ -101,8 +101,8 @@ namespace Game.Tests
             EventSystem.S.Send(CreditEventID.OnCreditTaskRewardGet, "big_level_redpack_daily");
             Assert.True(TestWorld.Sent(CreditEventID.OnCreditMissionVerified, a => ((Mission_Submit.SubData)a[0]).record.mission_id == staged));
 
-            CreditMgr.S.RegisterNotificate(9, 20);
-            CreditMgr.S.RegisterNotificate(12);
+            CreditMgr.S.RegisterNotifications(9, 20);
+            CreditMgr.S.RegisterNotifications(12);
             Assert.Single(NotificationMgr.S.scheduled);
             Assert.StartsWith("12:00", NotificationMgr.S.scheduled[0]);
         }

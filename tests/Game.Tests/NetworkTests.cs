@@ -176,7 +176,7 @@ namespace Game.Tests
             Assert.Equal("请先绑定微信", Popup());
 
             // Other codes are only logged.
-            mgr.MissionSubmitMultple("daily_daka", "no-such-record");
+            mgr.MissionSubmitMultiple("daily_daka", "no-such-record");
             Assert.True(WaitForLog("-205 - "));
             Assert.Null(UIMgr.S.FindPanel(CreditUI.CreditCommonPopPanel));
             Assert.Equal(1, Count("FloatMessage:"));

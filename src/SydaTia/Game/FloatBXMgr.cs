@@ -108,7 +108,7 @@ namespace SydaTia.Game
             TSingleton<EventSystem>.S.Send((int) CreditEventID.OnBxStart);
         }
 
-        public void CheckDailogSceneShow()
+        public void CheckDialogSceneShow()
         {
             if (!m_BXNOpen) return;
             m_Handler.CheckCclDialogScene();
@@ -290,7 +290,7 @@ namespace SydaTia.Game
             m_Handler.ShowSignDialog();
         }
 
-        public void CheckProgressRedDailogSceneShow()
+        public void CheckProgressRedDialogSceneShow()
         {
             if (!m_BXNOpen)
                 return;

@@ -30,7 +30,7 @@ namespace SydaTia.Game
         {
             if (!string.IsNullOrEmpty(missionId) && !string.IsNullOrEmpty(recordId))
             {
-                TSingleton<CreditServerMgr>.S.MissionSubmitMultple(missionId, recordId, multipleRate);
+                TSingleton<CreditServerMgr>.S.MissionSubmitMultiple(missionId, recordId, multipleRate);
             }
             else
             {

@@ -504,10 +504,10 @@ namespace SydaTia.Game
 
 		public bool CheckHasMissionId(string missionId)
 		{
-			return GetIndexByMissinoId(missionId) >= 0;
+			return GetIndexByMissionId(missionId) >= 0;
 		}
 
-		public int GetIndexByMissinoId(string missionId)
+		public int GetIndexByMissionId(string missionId)
 		{
 			return Array.IndexOf(m_MissionIds, missionId);
 		}

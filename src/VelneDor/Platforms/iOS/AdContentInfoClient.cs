@@ -97,7 +97,7 @@ namespace VelneDor.Platforms.iOS
             return Externs.TXADGetAdContentInfoClickUrl(mContentInfo);
         }
 
-        public string GetRatinig()
+        public string GetRating()
         {
             return Externs.TXADGetAdContentInfoRating(mContentInfo);
         }
