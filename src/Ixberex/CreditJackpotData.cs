@@ -254,7 +254,7 @@ namespace Ixberex
                 return;
             }
             string missionId = data.record.mission_id;
-            if (TDCreditJPTaskTable.GetAchievementConf(missionId) != null || TDCreditPrizeTable.dataList.Exists(p => p.serverId == missionId))
+            if (TDCreditJPTaskTable.GetJPTaskConf(missionId) != null || TDCreditPrizeTable.dataList.Exists(p => p.serverId == missionId))
             {
                 TSingleton<EventSystem>.S.Send(CreditEventID.OnJackPotActDone, missionId);
             }

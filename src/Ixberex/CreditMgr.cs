@@ -267,7 +267,7 @@ namespace Ixberex
             TDCreditAchievementTable.InitAchievementServerDict();
             TDCreditTaskTable.InitTaskServerDict();
             TDCreditSignTable.InitServerDict();
-            TDCreditJPTaskTable.InitAchievementServerDict();
+            TDCreditJPTaskTable.InitJPTaskServerDict();
             TDCreditJackpotItemTable.InitServerDict();
         }
 

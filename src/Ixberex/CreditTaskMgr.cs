@@ -155,7 +155,7 @@ namespace Ixberex
                                 }
                                 else 
                                 {
-                                    TDCreditJPTask jpTask = TDCreditJPTaskTable.GetAchievementConf(data.data[i].id);
+                                    TDCreditJPTask jpTask = TDCreditJPTaskTable.GetJPTaskConf(data.data[i].id);
                                     if (jpTask != null)
                                     {
                                         // Indexed directly, so the jackpot task data must already
@@ -186,7 +186,7 @@ namespace Ixberex
                                         }
                                     }
                                 }
-                                TDCreditJPTask jpTask = TDCreditJPTaskTable.GetAchievementConf(data.data[i].id);
+                                TDCreditJPTask jpTask = TDCreditJPTaskTable.GetJPTaskConf(data.data[i].id);
                                 if (jpTask != null)
                                 {
                                     CreditJackpotData.data.GetCreditJPTaskDatas()[jpTask.id].UpdateDes(data.data[i].name);

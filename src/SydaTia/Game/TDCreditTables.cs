@@ -240,12 +240,12 @@ namespace SydaTia.Game
 			dataList = TDCreditRow.Parse<TDCreditJPTask>(fileData);
 		}
 
-		public static void InitAchievementServerDict()
+		public static void InitJPTaskServerDict()
 		{
 			m_ServerDict = TDCreditMissionRow.ServerDict(dataList);
 		}
 
-		public static TDCreditJPTask GetAchievementConf(string serverMissionId)
+		public static TDCreditJPTask GetJPTaskConf(string serverMissionId)
 		{
 			return TDCreditMissionRow.Find(m_ServerDict, serverMissionId);
 		}
